@@ -1,0 +1,6 @@
+using DevExpress.XamarinForms.Navigation;
+using LoyaltyCard.Extensions;
+
+namespace LoyaltyCard.Extensions
+{
+}

@@ -1,0 +1,8 @@
+using Xamarin.Forms;
+
+namespace LoyaltyCard
+{
+	public partial class Glavna : TabbedPage
+	{
+    }
+}
