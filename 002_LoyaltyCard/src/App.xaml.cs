@@ -1,3 +1,5 @@
+using System;
+using System.IO;
 using DevExpress.XamarinForms.Navigation;
 using LoyaltyCard.Extensions;
 using LoyaltyCard.Model;
@@ -5,6 +7,7 @@ using Plugin.FirebasePushNotification;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 
+[assembly: XamlCompilation(XamlCompilationOptions.Compile)]
 namespace LoyaltyCard
 {
     public partial class App : INavigationApplication
@@ -23,11 +26,11 @@ namespace LoyaltyCard
 
             else if (Settings.KorisnikID == 0)
             {
-                MainPage = new NavigationPageEx(new LoginPage());
+                MainPage = new NavigationPageEx(new Login());
             }
             else
             {
-                MainPage = new NavigationPageEx(new LoginPage());
+                MainPage = new NavigationPageEx(new Login());
             }
 
         }
@@ -36,6 +39,14 @@ namespace LoyaltyCard
         /// application object.
         /// </summary>
         public INavigation Navigation => MainPage.Navigation;
+
+        static SQLiteHelper myDB;
+
+        /// <summary>
+        /// The app's local database, one SQLite file in the app's data folder.
+        /// </summary>
+        public static SQLiteHelper MyDB => myDB ?? (myDB = new SQLiteHelper(
+            Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData), "LoyaltyCard.db3")));
 
         protected override void OnStart()
         {

@@ -13,18 +13,6 @@ namespace LoyaltyCard
 {
     public partial class Glavna : TabbedPage
     {
-        protected override async void OnAppearing()
-        {
-            try
-            {
-                base.OnAppearing();
-            }
-            catch (Exception)
-            {
-                throw;
-            }
-        }
-
         protected override async void OnCurrentPageChanged()
         {
             if (CurrentPage == Children[0] || CurrentPage == Children[1])

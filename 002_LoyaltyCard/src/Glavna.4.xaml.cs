@@ -1,22 +1,12 @@
 using DevExpress.XamarinForms.Navigation;
-using LoyaltyCard.Forms.Services;
-using LoyaltyCard.Forms.Services.Interface;
-using LoyaltyCard.Forms.ViewModel;
 using Xamarin.Essentials;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
-using static LoyaltyCard.Forms.ViewModel.NotificationList;
 
 namespace LoyaltyCard
 {
-    [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class Glavna : TabbedPage
     {
-        public Glavna()
-        {
-            InitializeComponent();
-        }
-
         private static DataTemplate CreateOfferTemplate()
         {
             return new DataTemplate(CreateOfferItemView);

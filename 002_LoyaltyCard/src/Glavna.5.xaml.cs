@@ -4,16 +4,8 @@ using Xamarin.Forms.Xaml;
 
 namespace LoyaltyCard
 {
-    [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class Glavna : TabbedPage
     {
-        public Glavna()
-        {
-            // This must run before anything reads the page's Resources, because the XAML-defined
-            // entries such as the converter are added here.
-            InitializeComponent();
-        }
-        
         /// <summary>
         /// Builds the visual tree for one receipt card. The labels bind to Datum, Prodavnica,
         /// BrojBodova and KM on the binding context, so each item is expected to expose those

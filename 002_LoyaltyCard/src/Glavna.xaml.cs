@@ -4,6 +4,7 @@ using Newtonsoft.Json;
 using Plugin.FirebasePushNotification;
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using System.Net.Http;
 using System.Threading.Tasks;
 using Xamarin.Forms;
@@ -15,8 +16,8 @@ namespace LoyaltyCard
     public partial class Glavna : TabbedPage
     {
         /// <summary>
-        /// Runs each time the page appears and fetches the card's purchase history. The result is
-        /// not bound to any view here. Any error is shown as an alert after the loading dialog is
+        /// Runs each time the page appears: loads the card's balance into the purchases tab and
+        /// checks for a newer version. Any error is shown as an alert after the loading dialog is
         /// hidden.
         /// </summary>
         protected override async void OnAppearing()
@@ -52,60 +53,6 @@ namespace LoyaltyCard
         }
 
 
-
-        //TABELA/LISTA za analitičku
-        public async Task<List<StanjeAnalitikaModel>> napunistanjeanalitika(string brkart)
-        {
-            try
-            {
-                // The card number is appended to the path unescaped, so characters such as '/' or
-                // '?' would change the request.
-                string url = "https://loyalty-shop.example/wp-json/shop/v2/" + "analitik-brojkartice/" + brkart;
-                var httpClient = new HttpClient { BaseAddress = new Uri(url) };
-                var response = await httpClient.GetAsync(url);
-                response.EnsureSuccessStatusCode();
-
-                // Blocks on Result after the awaited request, though the body is already being
-                // read.
-                var jsonResult = response.Content.ReadAsStringAsync().Result;
-
-                JsonSerializerSettings settings = new JsonSerializerSettings();
-                settings.NullValueHandling = NullValueHandling.Ignore;
-
-                var dir = JsonConvert.DeserializeObject<List<StanjeAnalitikaModel>>(jsonResult, settings);
-
-                return dir;
-            }
-            catch (Exception z)
-            {
-                return null;
-            }
-        }
-        //TABELA/LISTA za promet
-        public async Task<List<StanjeModel>> napunistanje(string brkart)
-        {
-            try
-            {
-                string url = "https://loyalty-shop.example/wp-json/shop/v2/" + "promet-brojkartice/" + brkart;
-                var httpClient = new HttpClient { BaseAddress = new Uri(url) };
-                var response = await httpClient.GetAsync(url);
-                response.EnsureSuccessStatusCode();
-
-                var jsonResult = response.Content.ReadAsStringAsync().Result;
-
-                JsonSerializerSettings settings = new JsonSerializerSettings();
-                settings.NullValueHandling = NullValueHandling.Ignore;
-
-                var dir = JsonConvert.DeserializeObject<List<StanjeModel>>(jsonResult, settings);
-
-                return await Task.FromResult(dir);
-            }
-            catch (Exception z)
-            {
-                await DisplayAlert("Greška", z.Message.ToString(), "OK");
-                return null;
-            }
-        }
 
         /// <summary>
         /// Loads the promotions list and binds it to ProductsCollectionView as a side effect. An
@@ -189,18 +136,6 @@ namespace LoyaltyCard
             }
         }
 
-        protected override async void OnCurrentPageChanged()
-        {
-            try
-            {
-                base.OnCurrentPageChanged();
-            }
-            catch (Exception x)
-            {
-                await DisplayAlert("Greška.", x.Message.ToString(), "OK");
-            }
-        }
-
         /// <summary>
         /// Returning true always suppresses default back navigation. The exit happens only if the
         /// user confirms in the dialog.
@@ -225,6 +160,8 @@ namespace LoyaltyCard
             try
             {
                 InitializeComponent();
+                ProductsCollectionView.ItemTemplate = CreateOfferTemplate();
+                PrometCollectionView.ItemTemplate = new DataTemplate(LoadDataTemplate);
             
                 // An empty card number is set as null so the barcode view gets no value instead of
                 // an empty string.
@@ -240,6 +177,27 @@ namespace LoyaltyCard
             }
             catch (Exception )
             { }
+        }
+
+        /// <summary>
+        /// Offers the Upgrade page when the newest version listed for this client is newer than
+        /// the installed one. A failed check leaves the page as it is.
+        /// </summary>
+        async void update_version(string appVersion, string platform)
+        {
+            try
+            {
+                var verzije = await Sistem.UpgradeHelper.GetVerzijaAPI();
+                var najnovija = verzije?.OrderByDescending(v => v.Verzija).FirstOrDefault();
+                if (najnovija != null && Version.TryParse(najnovija.VerzijaOznaka, out var nova) && nova > Version.Parse(appVersion)
+                    && await DisplayAlert("Nova verzija", "Dostupna je nova verzija aplikacije " + najnovija.VerzijaOznaka + ". Želite li je preuzeti ?", "Da", "Ne"))
+                {
+                    await Navigation.PushAsync(new Sistem.Upgrade());
+                }
+            }
+            catch (Exception)
+            {
+            }
         }
 
         void napunipodatakeokorisniku()

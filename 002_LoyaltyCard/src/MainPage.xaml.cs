@@ -2,7 +2,6 @@ using System;
 using System.Data.SqlClient;
 using System.Linq;
 using LoyaltyCard.Klase;
-using LoyaltyCard.Pages;
 using Xamarin.Forms;
 
 namespace LoyaltyCard

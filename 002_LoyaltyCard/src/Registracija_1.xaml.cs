@@ -126,7 +126,7 @@ namespace LoyaltyCard
 
         private async void btnlogin_Clicked(object sender, EventArgs e)
         {
-            await this.Navigation.PushAsync(new Login_1());
+            await this.Navigation.PushAsync(new Login());
         }
 
         private async void btnregistracija_Clicked(object sender, EventArgs e)
@@ -182,7 +182,7 @@ namespace LoyaltyCard
                                         }
                                         UserDialogs.Instance.HideLoading();
 
-                                        await this.Navigation.PushAsync(new Login_1());
+                                        await this.Navigation.PushAsync(new Login());
                                     }
                                     client.Close();
                                 }

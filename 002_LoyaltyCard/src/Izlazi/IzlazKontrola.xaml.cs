@@ -1,6 +1,5 @@
 using System;
 using LoyaltyCard.Model;
-using LoyaltyCard.Rest;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 

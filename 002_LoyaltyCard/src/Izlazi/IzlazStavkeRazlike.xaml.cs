@@ -8,7 +8,6 @@ using System.Net.Http;
 using Xamarin.Essentials;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
-using LoyaltyCard.Services;
 using Acr.UserDialogs;
 
 namespace LoyaltyCard.Izlazi

@@ -4,12 +4,9 @@ using System.Linq;
 using System.Threading.Tasks;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
-using LoyaltyCard.ViewModels;
-using LoyaltyCard.Views;
 using LoyaltyCard.Model;
 using ZXing.Net.Mobile.Forms;
 using Newtonsoft.Json;
-using LoyaltyCard.CustomClasses;
 
 namespace LoyaltyCard.Prenos
 {

@@ -1,5 +1,4 @@
 using DevExpress.XamarinForms.Editors.Native;
-using LoyaltyCard.Klijent;
 using System;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;

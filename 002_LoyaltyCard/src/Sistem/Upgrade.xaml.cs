@@ -2,8 +2,6 @@ using DevExpress.XamarinForms.Editors;
 using LoyaltyCard.Klase;
 using LoyaltyCard.Model;
 using LoyaltyCard.Model.Events;
-using LoyaltyCard.PCL;
-using LoyaltyCard.Sistem.Operateri;
 using Newtonsoft.Json;
 using System;
 using System.Net.Http;

@@ -5,7 +5,6 @@ using Xamarin.Forms.Xaml;
 using LoyaltyCard;
 using LoyaltyCard.Klase;
 using System.Net.Http;
-using LoyaltyCard.Provjera;
 using Plugin.FirebasePushNotification;
 using Xamarin.Essentials;
 using System.Linq;

@@ -1,8 +1,0 @@
-using Xamarin.Forms;
-
-namespace LoyaltyCard
-{
-	public partial class Glavna : TabbedPage
-	{
-    }
-}
