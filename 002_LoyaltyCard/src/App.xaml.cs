@@ -40,13 +40,13 @@ namespace LoyaltyCard
         /// </summary>
         public INavigation Navigation => MainPage.Navigation;
 
-        static SQLiteHelper myDB;
+        readonly SQLiteHelper myDB = new SQLiteHelper(
+            Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData), "LoyaltyCard.db3"));
 
         /// <summary>
-        /// The app's local database, one SQLite file in the app's data folder.
+        /// The running app's local database, one SQLite file in the app's data folder.
         /// </summary>
-        public static SQLiteHelper MyDB => myDB ?? (myDB = new SQLiteHelper(
-            Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData), "LoyaltyCard.db3")));
+        public static SQLiteHelper MyDB => ((App)Current).myDB;
 
         protected override void OnStart()
         {

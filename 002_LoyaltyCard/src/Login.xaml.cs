@@ -1,4 +1,5 @@
 using Acr.UserDialogs;
+using LoyaltyCard.Extensions;
 using LoyaltyCard.Klase;
 using LoyaltyCard.Model;
 using LoyaltyCard.Parametri;
@@ -76,6 +77,21 @@ namespace LoyaltyCard
             ParametriTMP.IpAdresa = "sql.loyaltycard.example";
 
             ParametriTMP.SifraKomitenta = "7"; 
+
+            // What the admin saved on ParametriApp and Komitent wins over these defaults.
+            foreach (tbl_Parametri par in App.MyDB.getParametri().Result)
+            {
+                ParametriTMP.SkladisteId = par.SkladisteId;
+                ParametriTMP.Baza = par.Baza;
+                ParametriTMP.Port = par.Port;
+                ParametriTMP.UserName = par.UserName;
+                ParametriTMP.Password = par.Password;
+                ParametriTMP.IpAdresa = par.IpAdresa;
+            }
+            foreach (tbl_Komitent kom in App.MyDB.getKomitenti().Result)
+            {
+                ParametriTMP.SifraKomitenta = kom.KomitentId;
+            }
         }
 
         private async void LoginAuto()
@@ -90,7 +106,7 @@ namespace LoyaltyCard
                 int novavisina = Convert.ToInt32(sadasnjevrime.Day) * Convert.ToInt32(sadasnjevrime.Month) + Convert.ToInt32(sadasnjevrime.Year) + Convert.ToInt32(sadasnjevrime.Hour) + 121;
 
 
-                if (String.IsNullOrEmpty(txtkorisnik.Text) && String.IsNullOrEmpty(txtlozinka.Text))
+                if (String.IsNullOrEmpty(txtkorisnik.Text) || String.IsNullOrEmpty(txtlozinka.Text))
                 {
                     Acr.UserDialogs.UserDialogs.Instance.HideLoading();
                     await DisplayAlert("Upozorenje!", "Niste popunili polje korisnik ili šifra", "Nastavi");
@@ -200,6 +216,8 @@ namespace LoyaltyCard
                                 Klase.ParametriTMP.Tip = _tip;
                                 Klase.ParametriTMP.Status = _status;
                                 Klase.ParametriTMP.Korisnik = txtkorisnik.Text;
+                                Settings.KorisnikID = _id;
+                                ((App)Application.Current).NakonPrijave();
 
                                 if (chkspasi.IsChecked == true)
                                 {
@@ -216,6 +234,10 @@ namespace LoyaltyCard
                                     if (Klase.ParametriTMP.Tip == "1")
                                     {
                                         await Navigation.PushAsync(new Glavna());
+                                    }
+                                    else
+                                    {
+                                        await Navigation.PushAsync(new Izbornik());
                                     }
                                 }
                                 else
@@ -292,9 +314,9 @@ namespace LoyaltyCard
 
         }
 
-        private void btnzaboravljenalozinka_Clicked(object sender, EventArgs e)
+        private async void btnzaboravljenalozinka_Clicked(object sender, EventArgs e)
         {
-
+            await Navigation.PushAsync(new ZaboravljenaLozika());
         }
 
         private async void btnregistracija_Clicked(object sender, EventArgs e)

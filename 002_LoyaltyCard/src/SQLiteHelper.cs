@@ -21,10 +21,10 @@ namespace LoyaltyCard
             // DateTime columns are stored as ticks, so changing this setting stops existing rows
             // from reading back correctly.
             db = new SQLiteAsyncConnection(dbPath, storeDateTimeAsTicks: true);
-            db.CreateTableAsync<tbl_Parametri>();
-            db.CreateTableAsync<tbl_Registracija>();
-            db.CreateTableAsync<tbl_Komitent>();
-            db.CreateTableAsync<tbl_Login>();
+            db.CreateTableAsync<tbl_Parametri>().Wait();
+            db.CreateTableAsync<tbl_Registracija>().Wait();
+            db.CreateTableAsync<tbl_Komitent>().Wait();
+            db.CreateTableAsync<tbl_Login>().Wait();
 
 
         }

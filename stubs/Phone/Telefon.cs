@@ -15,7 +15,9 @@ namespace Phone
 {
     public class Telefon
     {
-        static Petlja petlja;
+        // Each start has its own main thread: what the previous app left running stays with it.
+        readonly Petlja petlja = new Petlja();
+        static Telefon trenutni;
         readonly List<object> dijalozi = new List<object>();
         readonly HashSet<Page> pojavljene = new HashSet<Page>();
         readonly HashSet<Element> prikljucene = new HashSet<Element>();
@@ -32,21 +34,22 @@ namespace Phone
         {
             Environment.SetEnvironmentVariable("XDG_DATA_HOME", Path.Combine(folder, "data"));
             Directory.CreateDirectory(Path.Combine(folder, "data"));
-            if (petlja == null)
-            {
-                petlja = new Petlja();
-                Device.PlatformServices = new Platforma(petlja);
-                Device.Info = new Ekran();
-                Device.SetIdiom(TargetIdiom.Phone);
-                Device.SetFlags(new List<string>());
-                DependencyService.Register<ISystemResourcesProvider, SistemskiStilovi>();
-            }
-            petlja.Udji();
             var telefon = new Telefon();
+            var petlja = telefon.petlja;
+            petlja.Udji();
             petlja.Pad = e => telefon.Padovi.Add(e.ToString());
-            MessagingCenter.Subscribe<Page, AlertArguments>(telefon, Page.AlertSignalName, (p, a) => telefon.dijalozi.Add(a));
-            MessagingCenter.Subscribe<Page, ActionSheetArguments>(telefon, Page.ActionSheetSignalName, (p, a) => telefon.dijalozi.Add(a));
-            MessagingCenter.Subscribe<Page, PromptArguments>(telefon, Page.PromptSignalName, (p, a) => telefon.dijalozi.Add(a));
+            Device.PlatformServices = new Platforma(petlja);
+            Device.Info = new Ekran();
+            Device.SetIdiom(TargetIdiom.Phone);
+            Device.SetFlags(new List<string>());
+            DependencyService.Register<ISystemResourcesProvider, SistemskiStilovi>();
+            if (trenutni == null)
+            {
+                MessagingCenter.Subscribe<Page, AlertArguments>(typeof(Telefon), Page.AlertSignalName, (p, a) => trenutni.dijalozi.Add(a));
+                MessagingCenter.Subscribe<Page, ActionSheetArguments>(typeof(Telefon), Page.ActionSheetSignalName, (p, a) => trenutni.dijalozi.Add(a));
+                MessagingCenter.Subscribe<Page, PromptArguments>(typeof(Telefon), Page.PromptSignalName, (p, a) => trenutni.dijalozi.Add(a));
+            }
+            trenutni = telefon;
             {
                 telefon.App = (Application)Activator.CreateInstance(Type.GetType("LoyaltyCard.App, LoyaltyCard"));
                 telefon.App.ModalPushed += (s, e) => telefon.Prikaci(e.Modal, true);
@@ -56,17 +59,6 @@ namespace Phone
             }
             telefon.Pumpaj();
             return telefon;
-        }
-
-        /// <summary>
-        /// Stops listening for the app's dialogs; the next start gets its own phone.
-        /// </summary>
-        public void Ugasi()
-        {
-            MessagingCenter.Unsubscribe<Page, AlertArguments>(this, Page.AlertSignalName);
-            MessagingCenter.Unsubscribe<Page, ActionSheetArguments>(this, Page.ActionSheetSignalName);
-            MessagingCenter.Unsubscribe<Page, PromptArguments>(this, Page.PromptSignalName);
-            App.SendSleep();
         }
 
         // The page on top: the last modal page, else the main page.
@@ -86,7 +78,9 @@ namespace Phone
             }
         }
 
-        void Pumpaj() => petlja.Pumpaj(() => petlja.Operacije <= dijalozi.Count && UserDialogs.Instance.Loading == null, TimeSpan.FromSeconds(15));
+        // The app waits on the user once nothing runs but what waits for an open dialog, and it
+        // shows no loading dialog unless a dialog is open over it.
+        void Pumpaj() => petlja.Pumpaj(() => petlja.Operacije <= dijalozi.Count && (UserDialogs.Instance.Loading == null || dijalozi.Count > 0), TimeSpan.FromSeconds(10));
 
         // What a renderer does when a page is attached: the page and all it holds are live, and
         // containers report their changing current page.

@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using System.Linq;
 using Phone;
 using Xunit;
 
@@ -9,13 +10,37 @@ using Xunit;
 namespace LoyaltyCard.Tests
 {
     /// <summary>
-    /// Starts the app on a new stand-in phone, with storage of its own.
+    /// Starts the app on a new stand-in phone, with storage of its own, and the stand-in servers
+    /// it reaches.
     /// </summary>
     static class Telefoni
     {
+        public static readonly SqlServer.Server Sql = new SqlServer.Server(0, AppContext.BaseDirectory);
+
         public static string NoviFolder() => Directory.CreateTempSubdirectory("loyaltycard-").FullName;
 
         public static Telefon Pokreni(string folder = null) => Telefon.Pokreni(folder ?? NoviFolder());
+
+        /// <summary>
+        /// The admin's code for the current hour (Login.LoginAuto); 121 more opens Komitent.
+        /// </summary>
+        public static string AdminKod(int dodatak = 0)
+        {
+            var sada = DateTime.Now;
+            return (sada.Day * sada.Month + sada.Year + sada.Hour + dodatak).ToString();
+        }
+
+        /// <summary>
+        /// A new phone whose admin has pointed the app at the stand-in SQL Server, on Login.
+        /// </summary>
+        public static Telefon SaServerom(string folder = null)
+        {
+            var telefon = Pokreni(folder);
+            telefon.Izvrsi("type txtkorisnik admin", "type txtlozinka " + AdminKod(), "tap Prijavi se", "answer Zatvori",
+                "type txtskladiste 1", "type txtipadresa 127.0.0.1", "type txtport " + Sql.Port, "type txtbaza db_loyaltyapp",
+                "type txtbazaun app", "type txtbazapwd tajna", "tap confirmation.png", "answer Zatvori");
+            return telefon;
+        }
 
         /// <summary>
         /// Runs the commands one after another and returns the last screen.
@@ -23,9 +48,19 @@ namespace LoyaltyCard.Tests
         public static string Izvrsi(this Telefon telefon, params string[] naredbe)
         {
             var ekran = telefon.Ekran();
-            foreach (var naredba in naredbe) ekran = telefon.Izvrsi(naredba);
-            Assert.DoesNotContain("CRASH", ekran);
+            foreach (var naredba in naredbe)
+            {
+                ekran = telefon.Izvrsi(naredba);
+                Assert.False(ekran.StartsWith("!"), naredba + "\n" + ekran);
+                Assert.DoesNotContain("CRASH", ekran);
+            }
             return ekran;
         }
+
+        /// <summary>
+        /// One value of the stand-in server's data.
+        /// </summary>
+        public static object Podatak(string sql) =>
+            Sql.Baza.Tekst(sql, new System.Collections.Generic.List<SqlServer.Vrijednost>()).Tabele[0].Redovi.FirstOrDefault()?[0];
     }
 }
