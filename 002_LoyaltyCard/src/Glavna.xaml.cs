@@ -83,8 +83,7 @@ namespace LoyaltyCard
                     // 📌 **Provera prazan JSON odgovor**
                     if (string.IsNullOrEmpty(jsonResult))
                     {
-                        // Returning here leaves the loading dialog shown, because HideLoading
-                        // further down is skipped.
+                        Acr.UserDialogs.UserDialogs.Instance.HideLoading();
                         return new List<AkcijaProduct>();
                     }
 
@@ -95,8 +94,8 @@ namespace LoyaltyCard
                     }
                     catch (JsonException)
                     {
-                        // Malformed JSON is treated as "no promotions" rather than as an error,
-                        // and this path also skips HideLoading.
+                        // Malformed JSON is treated as "no promotions" rather than as an error.
+                        Acr.UserDialogs.UserDialogs.Instance.HideLoading();
                         return new List<AkcijaProduct>();
                     }
 

@@ -51,6 +51,7 @@ namespace LoyaltyCard
 					var content = await response.Content.ReadAsStringAsync();
 					if (string.IsNullOrEmpty(content))
 					{
+						UserDialogs.Instance.HideLoading();
 						return new List<AkcijaProduct>();
 					}
 
@@ -60,6 +61,7 @@ namespace LoyaltyCard
 					}
 					catch (JsonException)
 					{
+						UserDialogs.Instance.HideLoading();
 						return new List<AkcijaProduct>();
 					}
 
@@ -72,7 +74,7 @@ namespace LoyaltyCard
 								_item.ShortDescription = Funkcije.RemoveHtmlTags(_item.ShortDescription);
 								if (_item.ShortDescription.Length > 215)
 								{
-									_item.ShortDescription = _item.ShortDescription.Substring(1, 213) + "...";
+									_item.ShortDescription = _item.ShortDescription.Substring(0, 213) + "...";
 								}
 							}
 						}

@@ -12,6 +12,23 @@ namespace Phone
         readonly BlockingCollection<(SendOrPostCallback, object)> red = new BlockingCollection<(SendOrPostCallback, object)>();
         Thread nit;
         int operacije;
+        static int zahtjevi;
+
+        // HTTP requests in flight, of this app or any other: the phone waits for their answers.
+        static readonly System.Diagnostics.ActivityListener mreza = Slusaj();
+
+        static System.Diagnostics.ActivityListener Slusaj()
+        {
+            var slusalac = new System.Diagnostics.ActivityListener
+            {
+                ShouldListenTo = izvor => izvor.Name == "System.Net.Http",
+                Sample = (ref System.Diagnostics.ActivityCreationOptions<System.Diagnostics.ActivityContext> _) => System.Diagnostics.ActivitySamplingResult.AllData,
+                ActivityStarted = _ => Interlocked.Increment(ref zahtjevi),
+                ActivityStopped = _ => Interlocked.Decrement(ref zahtjevi),
+            };
+            System.Diagnostics.ActivitySource.AddActivityListener(slusalac);
+            return slusalac;
+        }
 
         public Action<Exception> Pad;
 
@@ -63,7 +80,7 @@ namespace Phone
                     Izvrsi(posao);
                     mirno.Restart();
                 }
-                else if (mirno.ElapsedMilliseconds >= 60 && ceka())
+                else if (mirno.ElapsedMilliseconds >= 60 && zahtjevi == 0 && ceka())
                 {
                     return;
                 }

@@ -13,8 +13,13 @@ namespace Phone
     class Platforma : IPlatformServices
     {
         readonly Petlja petlja;
+        readonly string folder;
 
-        public Platforma(Petlja petlja) => this.petlja = petlja;
+        public Platforma(Petlja petlja, string folder)
+        {
+            this.petlja = petlja;
+            this.folder = folder;
+        }
 
         public bool IsInvokeRequired => !petlja.NaNiti;
 
@@ -51,7 +56,7 @@ namespace Phone
 
         public Task<Stream> GetStreamAsync(Uri uri, CancellationToken cancellationToken) => new System.Net.Http.HttpClient().GetStreamAsync(uri);
 
-        public IIsolatedStorageFile GetUserStoreForApplication() => throw new NotSupportedException();
+        public IIsolatedStorageFile GetUserStoreForApplication() => new Spremiste(folder);
 
         public void OpenUriAction(Uri uri) => Console.WriteLine("[phone] opens " + uri);
 
@@ -64,6 +69,28 @@ namespace Phone
         public void QuitApplication() => Console.WriteLine("[phone] the app quits");
 
         public SizeRequest GetNativeSize(VisualElement view, double widthConstraint, double heightConstraint) => new SizeRequest(new Size(100, 40));
+    }
+
+    // The app's private storage, where Forms caches downloaded images.
+    class Spremiste : IIsolatedStorageFile
+    {
+        readonly string folder;
+
+        public Spremiste(string folder) => this.folder = folder;
+
+        string Put(string put) => Path.Combine(folder, put);
+
+        public Task CreateDirectoryAsync(string path) => Task.FromResult(Directory.CreateDirectory(Put(path)));
+
+        public Task<bool> GetDirectoryExistsAsync(string path) => Task.FromResult(Directory.Exists(Put(path)));
+
+        public Task<bool> GetFileExistsAsync(string path) => Task.FromResult(File.Exists(Put(path)));
+
+        public Task<DateTimeOffset> GetLastWriteTimeAsync(string path) => Task.FromResult((DateTimeOffset)File.GetLastWriteTime(Put(path)));
+
+        public Task<Stream> OpenFileAsync(string path, FileMode mode, FileAccess access) => Task.FromResult<Stream>(File.Open(Put(path), mode, access));
+
+        public Task<Stream> OpenFileAsync(string path, FileMode mode, FileAccess access, FileShare share) => Task.FromResult<Stream>(File.Open(Put(path), mode, access, share));
     }
 
     // Animations run to their end in one step: nobody watches them.

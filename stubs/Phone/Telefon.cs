@@ -22,6 +22,8 @@ namespace Phone
         readonly HashSet<Page> pojavljene = new HashSet<Page>();
         readonly HashSet<Element> prikljucene = new HashSet<Element>();
 
+        readonly List<string> poruke = new List<string>();
+
         public Application App { get; private set; }
         public List<string> Padovi { get; } = new List<string>();
 
@@ -38,11 +40,12 @@ namespace Phone
             var petlja = telefon.petlja;
             petlja.Udji();
             petlja.Pad = e => telefon.Padovi.Add(e.ToString());
-            Device.PlatformServices = new Platforma(petlja);
+            Device.PlatformServices = new Platforma(petlja, Path.Combine(folder, "cache"));
             Device.Info = new Ekran();
             Device.SetIdiom(TargetIdiom.Phone);
             Device.SetFlags(new List<string>());
             DependencyService.Register<ISystemResourcesProvider, SistemskiStilovi>();
+            DependencyService.RegisterSingleton<LoyaltyCard.Interfaces.IFilesService>(new Datoteke(telefon, Path.Combine(folder, "files")));
             if (trenutni == null)
             {
                 MessagingCenter.Subscribe<Page, AlertArguments>(typeof(Telefon), Page.AlertSignalName, (p, a) => trenutni.dijalozi.Add(a));
@@ -60,6 +63,11 @@ namespace Phone
             telefon.Pumpaj();
             return telefon;
         }
+
+        /// <summary>
+        /// What the phone itself does (opens a file, say), shown under the page.
+        /// </summary>
+        public void Javi(string poruka) => poruke.Add(poruka);
 
         // The page on top: the last modal page, else the main page.
         Page Vrh => App.MainPage.Navigation.ModalStack.LastOrDefault() ?? App.MainPage;
@@ -340,6 +348,8 @@ namespace Phone
                 var red = Red(e);
                 if (red != null) sb.AppendLine("  " + red);
             }
+            foreach (var poruka in poruke) sb.AppendLine("PHONE " + poruka);
+            poruke.Clear();
             foreach (var greska in Padovi) sb.AppendLine("CRASH " + greska);
             Padovi.Clear();
             if (UserDialogs.Instance.Loading != null) sb.AppendLine("LOADING " + UserDialogs.Instance.Loading.Replace("\n", " "));

@@ -1,6 +1,7 @@
 using System;
 using System.IO;
 using System.Linq;
+using System.Security.Cryptography.X509Certificates;
 using Phone;
 using Xunit;
 
@@ -16,10 +17,41 @@ namespace LoyaltyCard.Tests
     static class Telefoni
     {
         public static readonly SqlServer.Server Sql = new SqlServer.Server(0, AppContext.BaseDirectory);
+        public static readonly WebApi.WebServer Web = PokreniWeb();
+
+        // The web hosts are reached through the stand-in's proxy, set before the app makes its
+        // first request, and its certificate is trusted (in the .NET user root store) while the
+        // tests run.
+        static WebApi.WebServer PokreniWeb()
+        {
+            var pem = Path.Combine(NoviFolder(), "web.pem");
+            var web = new WebApi.WebServer(0, Path.Combine(AppContext.BaseDirectory, "podaci"), pem);
+            Environment.SetEnvironmentVariable("http_proxy", "http://127.0.0.1:" + web.Port);
+            Environment.SetEnvironmentVariable("https_proxy", "http://127.0.0.1:" + web.Port);
+            var certifikat = X509Certificate2.CreateFromPem(File.ReadAllText(pem));
+            using (var korijeni = new X509Store(StoreName.Root, StoreLocation.CurrentUser))
+            {
+                korijeni.Open(OpenFlags.ReadWrite);
+                korijeni.Add(certifikat);
+            }
+            AppDomain.CurrentDomain.ProcessExit += (s, e) =>
+            {
+                using (var korijeni = new X509Store(StoreName.Root, StoreLocation.CurrentUser))
+                {
+                    korijeni.Open(OpenFlags.ReadWrite);
+                    korijeni.Remove(certifikat);
+                }
+            };
+            return web;
+        }
 
         public static string NoviFolder() => Directory.CreateTempSubdirectory("loyaltycard-").FullName;
 
-        public static Telefon Pokreni(string folder = null) => Telefon.Pokreni(folder ?? NoviFolder());
+        public static Telefon Pokreni(string folder = null)
+        {
+            Assert.NotNull(Web);
+            return Telefon.Pokreni(folder ?? NoviFolder());
+        }
 
         /// <summary>
         /// The admin's code for the current hour (Login.LoginAuto); 121 more opens Komitent.

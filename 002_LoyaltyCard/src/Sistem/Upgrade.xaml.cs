@@ -78,7 +78,6 @@ namespace LoyaltyCard.Sistem{
                 if (answer == true)
                 {
                     DownloadApkAsync();
-                    filesService.OpenFile(NazivFile);
                 }
             }
             else
@@ -87,8 +86,16 @@ namespace LoyaltyCard.Sistem{
             }
         }
 
+        /// <summary>
+        /// The downloaded version is opened once its download has finished.
+        /// </summary>
         private void FilesService_OnFileDownloaded(object sender, DownloadEventArgs e)
         {
+            filesService.OnFileDownloaded -= FilesService_OnFileDownloaded;
+            if (e.FileSaved)
+            {
+                filesService.OpenFile(NazivFile);
+            }
         }
 
         private void DownloadApkAsync()
