@@ -181,6 +181,11 @@ namespace Phone
                         editor.SetValueFromRenderer(Editor.TextProperty, tekst);
                         editor.SendCompleted();
                     }
+                    else if (polje is SearchBar pretraga)
+                    {
+                        pretraga.SetValueFromRenderer(SearchBar.TextProperty, tekst);
+                        pretraga.OnSearchButtonPressed();
+                    }
                     else throw new InvalidOperationException(ime + " is not a text field");
                     break;
                 }
@@ -384,11 +389,14 @@ namespace Phone
                     var tekst = Tekst(l);
                     return string.IsNullOrEmpty(tekst) ? null : "label " + Naziv(l) + tekst;
                 case Entry en:
-                    return "entry " + (Ime(en) ?? "") + " = \"" + en.Text + "\"" + (string.IsNullOrEmpty(en.Placeholder) ? "" : " (" + en.Placeholder + ")") + (en.IsPassword ? " [password]" : "");
+                    return "entry " + (Ime(en) ?? "") + " = \"" + en.Text + "\"" + (string.IsNullOrEmpty(en.Placeholder) ? "" : " (" + en.Placeholder + ")")
+                        + (en.IsPassword ? " [password]" : "") + (en.IsEnabled ? "" : " [disabled]");
                 case Editor ed:
                     return "editor " + (Ime(ed) ?? "") + " = \"" + ed.Text + "\"";
+                case SearchBar sb:
+                    return "search " + (Ime(sb) ?? "") + " = \"" + sb.Text + "\" (" + sb.Placeholder + ")";
                 case Button b:
-                    return "button " + Naziv(b) + b.Text + (b.IsEnabled ? "" : " [disabled]");
+                    return "button " + Naziv(b) + b.Text + ((b.ImageSource as FileImageSource)?.File is string ikona ? " [" + ikona + "]" : "") + (b.IsEnabled ? "" : " [disabled]");
                 case CheckBox c:
                     var oznaka = c.GetType().GetProperty("Label")?.GetValue(c);
                     return "check " + (Ime(c) ?? "") + " [" + (c.IsChecked ? "x" : " ") + "]" + (oznaka == null ? "" : " " + oznaka);

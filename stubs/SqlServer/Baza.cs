@@ -14,15 +14,24 @@ namespace SqlServer
     public class Baza
     {
         readonly SqliteConnection veza = new SqliteConnection("Data Source=:memory:");
-        readonly Dictionary<string, string> procedure = new Dictionary<string, string>(StringComparer.OrdinalIgnoreCase);
+        // Each procedure's scripts: one, or one for each value of a parameter (as T-SQL's IF @Tip = 1 ...).
+        readonly Dictionary<string, List<(string Parametar, string Vrijednost, string Skripta)>> procedure =
+            new Dictionary<string, List<(string, string, string)>>(StringComparer.OrdinalIgnoreCase);
 
         public Baza(string folder)
         {
             veza.Open();
             veza.CreateFunction("getdate", () => DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss"));
             Izvrsi(File.ReadAllText(Path.Combine(folder, "baza.sql")), new List<Vrijednost>());
-            var skripte = Regex.Split(File.ReadAllText(Path.Combine(folder, "procedure.sql")), @"^CREATE PROCEDURE (\w+) AS\r?$", RegexOptions.Multiline);
-            for (int i = 1; i + 1 < skripte.Length; i += 2) procedure[skripte[i]] = skripte[i + 1];
+            var tekst = File.ReadAllText(Path.Combine(folder, "procedure.sql"));
+            var zaglavlja = Regex.Matches(tekst, @"^CREATE PROCEDURE (\w+)(?: WHEN (@\w+) = (\S+))? AS\r?$", RegexOptions.Multiline);
+            for (int i = 0; i < zaglavlja.Count; i++)
+            {
+                var z = zaglavlja[i];
+                var kraj = i + 1 < zaglavlja.Count ? zaglavlja[i + 1].Index : tekst.Length;
+                if (!procedure.ContainsKey(z.Groups[1].Value)) procedure[z.Groups[1].Value] = new List<(string, string, string)>();
+                procedure[z.Groups[1].Value].Add((z.Groups[2].Value, z.Groups[3].Value, tekst.Substring(z.Index + z.Length, kraj - z.Index - z.Length)));
+            }
         }
 
         public class Ishod
@@ -35,9 +44,13 @@ namespace SqlServer
         public Ishod Procedura(string ime, List<Vrijednost> parametri)
         {
             ime = Regex.Replace(ime, @"^(\[?dbo\]?\.)", "", RegexOptions.IgnoreCase).Trim('[', ']');
-            if (!procedure.TryGetValue(ime, out var skripta))
+            if (!procedure.TryGetValue(ime, out var varijante))
                 throw new PogresnaNaredba(2812, "Could not find stored procedure '" + ime + "'.");
-            var ishod = Izvrsi(skripta, parametri);
+            var skripta = varijante.FirstOrDefault(v => v.Parametar != "" && parametri.Any(p =>
+                string.Equals(p.Ime, v.Parametar, StringComparison.OrdinalIgnoreCase) && Convert.ToString(p.Podatak, CultureInfo.InvariantCulture) == v.Vrijednost));
+            if (skripta.Skripta == null) skripta = varijante.FirstOrDefault(v => v.Parametar == "");
+            if (skripta.Skripta == null) throw new PogresnaNaredba(50000, ime + " has no script for these parameters.");
+            var ishod = Izvrsi(skripta.Skripta, parametri);
             var izlazni = parametri.Where(p => p.Izlazni).ToList();
             var zadnja = ishod.Tabele.LastOrDefault();
             if (zadnja != null && izlazni.Count > 0 &&

@@ -67,10 +67,19 @@ namespace SqlServer
                                 continue;
                             }
                             case 0x01:
-                                Paket(odgovor, () => baza.Tekst(Encoding.Unicode.GetString(bajti, TdsVeza.PreskociZaglavlja(bajti), bajti.Length - TdsVeza.PreskociZaglavlja(bajti)), new List<Vrijednost>()), null, 0xFD);
-                                break;
                             case 0x03:
-                                Poziv(odgovor, bajti);
+                                try
+                                {
+                                    if (tip == 0x03) Poziv(odgovor, bajti);
+                                    else Paket(odgovor, () => baza.Tekst(Encoding.Unicode.GetString(bajti, TdsVeza.PreskociZaglavlja(bajti), bajti.Length - TdsVeza.PreskociZaglavlja(bajti)), new List<Vrijednost>()), null, 0xFD);
+                                }
+                                catch (Exception e) when (!(e is System.IO.IOException))
+                                {
+                                    // What the stand-in cannot answer goes back as an error, as a server's would.
+                                    odgovor = new TdsVeza.Odgovor();
+                                    odgovor.Greska(50000, e.Message, null);
+                                    odgovor.Kraj(0xFD, 0x02, -1);
+                                }
                                 break;
                             case 0x06:
                                 odgovor.Kraj(0xFD, 0x20, -1);

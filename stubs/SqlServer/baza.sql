@@ -34,3 +34,76 @@ INSERT INTO Promet (BrojKartice, Datum, Prodavnica, BrojBodova, KM, Tip) VALUES
     ('1000000001', '2026-12-01 09:05:00', 'Prodavnica Centar', -50, -5.00, '2'),
     ('1000000002', '2026-10-11 12:00:00', 'Prodavnica Grbavica', 30, 3.00, '1'),
     ('1000000003', '2026-09-30 18:30:00', 'Prodavnica Mostar', 45, 4.50, '1');
+
+-- Warehouse: partners (Tip 1: customer, 2: supplier), articles, locations (Tip S: storage,
+-- U: inbound ramp, I: outbound zone) and the stock on them, by pallet (SSCC), lot and expiry.
+CREATE TABLE Partneri (IdPartner TEXT PRIMARY KEY, NazivPartnera TEXT NOT NULL, Tip TEXT NOT NULL);
+INSERT INTO Partneri VALUES
+    ('D001', 'ZLATNO ZRNO D.O.O.', '2'),
+    ('D002', 'MLIJEKOPRODUKT D.D.', '2'),
+    ('D003', 'HEMIKAL D.O.O.', '2'),
+    ('K001', 'MARKET CENTAR', '1'),
+    ('K002', 'PRODAVNICA ILIDŽA', '1');
+
+CREATE TABLE Artikli (IdArtikal TEXT PRIMARY KEY, NazivArtikla TEXT NOT NULL, JedinicaMjereId TEXT NOT NULL, PrimarniBarKod TEXT);
+INSERT INTO Artikli VALUES
+    ('1001', 'KAFA ZLATNA 500 G', 'KOM', '3870000010012'),
+    ('1002', 'MLIJEKO 2,8% 1 L', 'KOM', '3870000010029'),
+    ('1003', 'DETERDŽENT BIJELO 3 KG', 'KOM', '3870000010036'),
+    ('1004', 'ŠEĆER 1 KG', 'KG', '3870000010043'),
+    ('1005', 'BRAŠNO T-500 5 KG', 'KOM', '3870000010050');
+
+CREATE TABLE Lokacije (LokacijaId INTEGER PRIMARY KEY, Oznaka TEXT NOT NULL, BarKod TEXT NOT NULL, Tip TEXT NOT NULL);
+INSERT INTO Lokacije VALUES
+    (1, 'RAMPA 1', 'R01', 'U'),
+    (2, 'RAMPA 2', 'R02', 'U'),
+    (11, 'A-01-01', 'A0101', 'S'),
+    (12, 'A-01-02', 'A0102', 'S'),
+    (13, 'A-02-01', 'A0201', 'S'),
+    (21, 'OTPREMA 1', 'O01', 'I');
+
+CREATE TABLE Zalihe (
+    Id INTEGER PRIMARY KEY,
+    LokacijaId INTEGER NOT NULL,
+    SSCC TEXT NOT NULL,
+    IdArtikal TEXT NOT NULL,
+    Kolicina DECIMAL(18,3) NOT NULL,
+    Lot TEXT NOT NULL DEFAULT '',
+    RokTrajanja DATETIME NOT NULL DEFAULT '2050-01-01',
+    Jci TEXT NOT NULL DEFAULT '');
+INSERT INTO Zalihe (LokacijaId, SSCC, IdArtikal, Kolicina, Lot, RokTrajanja, Jci) VALUES
+    (11, '00387000000000000011', '1001', 60, 'L2611', '2027-11-30', 'JCI-100'),
+    (11, '00387000000000000028', '1002', 120, 'L2612', '2027-01-15', 'JCI-101'),
+    (12, '00387000000000000035', '1003', 40, 'L2610', '2029-10-01', 'JCI-102'),
+    (13, '00387000000000000042', '1004', 75, 'L2609', '2028-09-01', 'JCI-103'),
+    (13, '00387000000000000042', '1005', 30, 'L2608', '2027-08-01', 'JCI-103');
+
+-- Goods in: the suppliers' orders and their lines, and the receipts (Status 1: in entry,
+-- 2: paused, in preparation, 3: closed) with their lines, one pallet (SSCC) each.
+CREATE TABLE NabavneNarudzbe (BrNar INTEGER PRIMARY KEY, BrDok TEXT NOT NULL, SifPart TEXT NOT NULL, TipDok TEXT NOT NULL, Status TEXT NOT NULL);
+INSERT INTO NabavneNarudzbe VALUES
+    (5001, 'NAR-5001', 'D001', 'NAB', 'A'),
+    (5002, 'NAR-5002', 'D002', 'NAB', 'A'),
+    (5003, 'NAR-5003', 'D003', 'NAB', 'Z');
+CREATE TABLE NabavneStavke (BrNar INTEGER NOT NULL, IdArtikal TEXT NOT NULL, Kolicina DECIMAL(18,3) NOT NULL);
+INSERT INTO NabavneStavke VALUES (5001, '1001', 100), (5001, '1004', 80), (5002, '1002', 240), (5003, '1003', 50);
+
+CREATE TABLE Ulazi (
+    IdUlaz INTEGER PRIMARY KEY,
+    Datum DATETIME NOT NULL,
+    BrojNarudzbe TEXT, PoDokumentu TEXT, CarinskiBroj TEXT,
+    PartnerId TEXT NOT NULL,
+    Korisnik TEXT, Napomena TEXT, Skladiste TEXT,
+    RampaId INTEGER NOT NULL,
+    Status INTEGER NOT NULL);
+INSERT INTO Ulazi VALUES (1001, '2026-12-10 08:30:00', '5002', 'OTP-77', '', 'D002', 'marko@example.com', 'Djelimična isporuka', '1', 2, 2);
+CREATE TABLE UlazStavke (
+    Rb INTEGER PRIMARY KEY,
+    IdUlaz INTEGER NOT NULL,
+    SSCCID TEXT NOT NULL,
+    IdArtikal TEXT NOT NULL,
+    Kolicina DECIMAL(18,3) NOT NULL,
+    KolicinaNar DECIMAL(18,3) NOT NULL,
+    ArtikalUnos TEXT, Napomena TEXT);
+INSERT INTO UlazStavke (IdUlaz, SSCCID, IdArtikal, Kolicina, KolicinaNar, ArtikalUnos, Napomena)
+    VALUES (1001, '00387000000000010015', '1002', 120, 240, '3870000010029', '');

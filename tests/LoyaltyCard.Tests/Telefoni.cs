@@ -75,6 +75,16 @@ namespace LoyaltyCard.Tests
         }
 
         /// <summary>
+        /// A warehouse user signed in, on the menu.
+        /// </summary>
+        public static Telefon Skladistar()
+        {
+            var telefon = SaServerom();
+            telefon.Izvrsi("type txtkorisnik marko@example.com", "type txtlozinka lozinka2", "tap Prijavi se");
+            return telefon;
+        }
+
+        /// <summary>
         /// Runs the commands one after another and returns the last screen.
         /// </summary>
         public static string Izvrsi(this Telefon telefon, params string[] naredbe)

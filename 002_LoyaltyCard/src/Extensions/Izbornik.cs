@@ -16,6 +16,7 @@ namespace LoyaltyCard.Extensions
             Title = "Izbornik";
             BackgroundColor = Color.FromHex("#E5FFCC");
             var stavke = new StackLayout { VerticalOptions = LayoutOptions.Start, Spacing = 5, Padding = 10 };
+            Dodaj(stavke, "ULAZI", () => new UlazGlavna());
             Dodaj(stavke, "IZLAZI", () => new Izlazi.IzlazGlavna());
             Dodaj(stavke, "INVENTURA", () => new Inventura.InventureGlavna());
             Dodaj(stavke, "SKLADIŠTENJE", () => new Skladistenje.SkladistenjeGlavna());

@@ -288,9 +288,7 @@ namespace LoyaltyCard.Ulazi
                     SqlCommand cmd = new SqlCommand("sp_HHT_StavkeUlaza", cn);
                     cmd.CommandType = CommandType.StoredProcedure;
                     cmd.Parameters.AddWithValue("@BrojDokumenta", BrDok);
-                    // The article code argument is ignored and an empty string is always sent, so
-                    // the difference query covers every line of the document.
-                    cmd.Parameters.AddWithValue("@SifraArtikla", "");
+                    cmd.Parameters.AddWithValue("@SifraArtikla", SifArt);
                     cmd.Parameters.AddWithValue("@Tip", Tip);
                     cmd.Parameters.AddWithValue("@Opcija", Opcija);
 

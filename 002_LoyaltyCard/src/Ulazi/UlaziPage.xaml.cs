@@ -1,5 +1,4 @@
 using Acr.UserDialogs;
-using LoyaltyCard.CommonClasses;
 using Xamarin.Essentials;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;

@@ -4,6 +4,12 @@ namespace LoyaltyCard.Ulazi
 {
     public partial class UlaziStavke : TabbedPage
     {
+        private Entry txtsscc, txtean, txtnaruceno, txtkolicina, txtNapomena;
+        private Label txtjmj, txtnazivartikla, lblbrdok, lblbrnar, lblsifpart, lblRampa;
+        private Button btnOcisti, btnDodaj, btnNarIsp, btnSsccStv, btnBrisi, btnIspravi, btnUPripremu, btnNapomena, btnZakljuci;
+        private SearchBar txtpretraga, txtpretragaraz;
+        private CollectionView aa, bb;
+
         /// <summary>
         /// Builds the four tabs in code: entry, items, differences, summary.
         /// </summary>
@@ -198,7 +204,7 @@ namespace LoyaltyCard.Ulazi
                 ImageSource = "dodaj.png",
                 Margin = 5
             };
-            btnDodaj.Clicked += btnDodaj_Clicked;
+            btnDodaj.Clicked += BtnPospremiStavku_Clicked;
             unosDugmad.Children.Add(btnDodaj);
             unosGrid.Children.Add(unosDugmad);
             unosPage.Content = unosGrid;
@@ -249,9 +255,8 @@ namespace LoyaltyCard.Ulazi
                 Margin = new Thickness(10, 5, 10, 0)
             };
             aa.SelectionChanged += aa_SelectionChanged;
-            var stavkeLoader = new StavkeItemTemplate { root = this };
+            var stavkeLoader = new StavkaTemplate();
             var stavkeTemplate = new DataTemplate(stavkeLoader.LoadDataTemplate);
-            stavkeLoader.parentValues = new object[] { stavkeTemplate, aa, stavkeLista, stavkeGrid, stavkePage, this };
             aa.ItemTemplate = stavkeTemplate;
             stavkeLista.Children.Add(aa);
             stavkeGrid.Children.Add(stavkeLista);
@@ -314,6 +319,12 @@ namespace LoyaltyCard.Ulazi
                     new RowDefinition { Height = GridLength.Auto }
                 }
             };
+            txtpretragaraz = new SearchBar
+            {
+                Placeholder = "Unesite Šifru artikla"
+            };
+            txtpretragaraz.TextChanged += txtpretragaraz_TextChanged;
+            razlikeGrid.Children.Add(txtpretragaraz);
             var razlikeLista = new StackLayout();
             Grid.SetRow(razlikeLista, 1);
             bb = new CollectionView
@@ -321,9 +332,7 @@ namespace LoyaltyCard.Ulazi
                 SelectionMode = SelectionMode.Single,
                 Margin = new Thickness(10, 5, 10, 0)
             };
-            var razlikeLoader = new RazlikeItemTemplate { root = this };
-            var razlikeTemplate = new DataTemplate(razlikeLoader.LoadDataTemplate);
-            razlikeLoader.parentValues = new object[] { razlikeTemplate, bb, razlikeLista, razlikeGrid, razlikePage, this };
+            var razlikeTemplate = new DataTemplate(CreateStavkaView);
             bb.ItemTemplate = razlikeTemplate;
             razlikeLista.Children.Add(bb);
             razlikeGrid.Children.Add(razlikeLista);
@@ -367,7 +376,7 @@ namespace LoyaltyCard.Ulazi
                 ImageSource = "pausebutton.png",
                 Margin = 5
             };
-            btnUPripremu.Clicked += btnUPripremu_Clicked;
+            btnUPripremu.Clicked += Pauza_Clicked;
             pregledDugmad.Children.Add(btnUPripremu);
             btnNapomena = new Button
             {
@@ -383,7 +392,7 @@ namespace LoyaltyCard.Ulazi
                 ImageSource = "finishflag.png",
                 Margin = 5
             };
-            btnZakljuci.Clicked += btnZakljuci_Clicked;
+            btnZakljuci.Clicked += Dan_Clicked;
             pregledDugmad.Children.Add(btnZakljuci);
             pregledGrid.Children.Add(pregledDugmad);
             pregledPage.Content = pregledGrid;

@@ -6,7 +6,6 @@ using Xamarin.Forms.Xaml;
 
 namespace LoyaltyCard.Ulazi
 {
-    [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class UlaziStavke : TabbedPage
     {
         /// <summary>
@@ -176,9 +175,7 @@ namespace LoyaltyCard.Ulazi
                             // ispravi is passed through as the Tip flag and is reset to 0 after
                             // every save attempt.
                             SqlCommand.Parameters.Add("@Tip", System.Data.SqlDbType.Int).Value = ispravi;
-                            // Unlike the matching-quantity branch, the note is sent as entered,
-                            // without mapping null to an empty string.
-                            SqlCommand.Parameters.Add("@NAPOMENA", System.Data.SqlDbType.NVarChar, 250).Value = txtNapomena.Text.ToString();
+                            SqlCommand.Parameters.Add("@NAPOMENA", System.Data.SqlDbType.NVarChar, 250).Value = (txtNapomena.Text == null ? "" : txtNapomena.Text);
 
                             System.Data.SqlClient.SqlParameter pdpporuka = SqlCommand.Parameters.Add("@Poruka", System.Data.SqlDbType.NVarChar, 255);
                             pdpporuka.Direction = System.Data.ParameterDirection.Output;

@@ -1,7 +1,3 @@
-using LoyaltyCard.Artikli;
-using LoyaltyCard.Modeli;
-using LoyaltyCard.Services;
-using LoyaltyCard.Skladiste;
 using Newtonsoft.Json;
 using System.Net.Http;
 using Xamarin.Forms;
@@ -9,14 +5,8 @@ using Xamarin.Forms.Xaml;
 
 namespace LoyaltyCard.Ulazi
 {
-    [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class UlaziStavke : TabbedPage
     {
-        public UlaziStavke()
-        {
-            InitializeComponent();
-        }
-
         /// <summary>
         /// Builds one line-item view as a two-column grid: captions on the left, bound values on
         /// the right. The bindings resolve against whatever BindingContext the grid inherits, so
