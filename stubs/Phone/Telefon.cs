@@ -54,7 +54,13 @@ namespace Phone
             }
             trenutni = telefon;
             {
-                telefon.App = (Application)Activator.CreateInstance(Type.GetType("LoyaltyCard.App, LoyaltyCard"));
+                var aplikacija = Type.GetType("LoyaltyCard.App, LoyaltyCard");
+                // A start is a new process of the app: its static state starts from its defaults
+                // (types whose statics have initializers keep them).
+                foreach (var tip in aplikacija.Assembly.GetTypes().Where(t => t.TypeInitializer == null && !t.ContainsGenericParameters))
+                    foreach (var polje in tip.GetFields(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic).Where(f => !f.IsInitOnly && !f.IsLiteral))
+                        polje.SetValue(null, polje.FieldType.IsValueType ? Activator.CreateInstance(polje.FieldType) : null);
+                telefon.App = (Application)Activator.CreateInstance(aplikacija);
                 telefon.App.ModalPushed += (s, e) => telefon.Prikaci(e.Modal, true);
                 telefon.App.ModalPopped += (s, e) => { telefon.Nestaje(e.Modal); telefon.Pojavi(telefon.Vrh); };
                 telefon.App.SendStart();
@@ -158,6 +164,9 @@ namespace Phone
 
         void Radi(string glagol, string ostatak)
         {
+            // An open dialog covers the page: it is answered first.
+            if (dijalozi.Count > 0 && glagol != "answer" && glagol != "show" && glagol != "wait" && glagol != "")
+                throw new InvalidOperationException("a dialog is open: answer it first");
             switch (glagol)
             {
                 case "show":
@@ -270,8 +279,8 @@ namespace Phone
             switch (dijalog)
             {
                 case AlertArguments alert:
-                    if (odgovor != alert.Accept && odgovor != alert.Cancel) throw new InvalidOperationException("the alert has no button " + odgovor);
-                    alert.SetResult(odgovor == alert.Accept);
+                    if (!Isto(odgovor, alert.Accept) && !Isto(odgovor, alert.Cancel)) throw new InvalidOperationException("the alert has no button " + odgovor);
+                    alert.SetResult(Isto(odgovor, alert.Accept));
                     break;
                 case ActionSheetArguments izbor:
                     if (!izbor.Buttons.Contains(odgovor) && odgovor != izbor.Cancel && odgovor != izbor.Destruction)
@@ -284,6 +293,8 @@ namespace Phone
             }
             dijalozi.RemoveAt(0);
         }
+
+        static bool Isto(string a, string b) => string.Equals(a, b, StringComparison.OrdinalIgnoreCase);
 
         // The views the user sees on the current page, in order.
         IEnumerable<Element> Vidljivi()
@@ -410,10 +421,24 @@ namespace Phone
                     return "list " + Naziv(lista) + Stavke(lista);
                 case Image slika when slika.GetType().GetProperty("BarcodeValue") is PropertyInfo kod:
                     return "barcode " + Naziv(slika) + slika.GetType().GetProperty("BarcodeFormat").GetValue(slika) + " " + kod.GetValue(slika);
+                case Image slika when slika.Source is UriImageSource izvor:
+                    // The picture as the phone loads it: from its address, through Forms' cache.
+                    var tok = System.Threading.Tasks.Task.Run(() => izvor.GetStreamAsync()).Result;
+                    return "image " + Naziv(slika) + izvor.Uri + (tok == null ? " (no picture)" : " (" + Duzina(tok) + " bytes)");
                 case View v when v.GetType().GetProperty("IsScanning") is PropertyInfo skenira:
                     return "scanner " + Naziv(v) + ((bool)skenira.GetValue(v) ? "scanning" : "off");
                 default:
                     return null;
+            }
+        }
+
+        static long Duzina(Stream tok)
+        {
+            using (tok)
+            {
+                var m = new MemoryStream();
+                tok.CopyTo(m);
+                return m.Length;
             }
         }
 

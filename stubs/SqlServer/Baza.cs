@@ -121,11 +121,25 @@ namespace SqlServer
             }
         }
 
-        static Tabela Procitaj(SqliteDataReader citac)
+        string Deklarisan(string tabela, string kolona)
+        {
+            if (string.IsNullOrEmpty(tabela) || string.IsNullOrEmpty(kolona)) return "";
+            using (var upit = veza.CreateCommand())
+            {
+                upit.CommandText = "SELECT type FROM pragma_table_info($t) WHERE name = $k";
+                upit.Parameters.AddWithValue("$t", tabela);
+                upit.Parameters.AddWithValue("$k", kolona);
+                return upit.ExecuteScalar() as string ?? "";
+            }
+        }
+
+        Tabela Procitaj(SqliteDataReader citac)
         {
             var t = new Tabela();
-            // A column's declared type; SQLite's own names for a value's storage say nothing more.
-            var deklarisani = Enumerable.Range(0, citac.FieldCount).Select(i => citac.GetDataTypeName(i))
+            // A column's declared type, whole (with a decimal's scale), from the table it comes
+            // from; SQLite's own names for a value's storage say nothing more.
+            var deklarisani = citac.GetSchemaTable().Rows.Cast<System.Data.DataRow>()
+                .Select(r => Deklarisan(r["BaseTableName"] as string, r["BaseColumnName"] as string))
                 .Select(d => new[] { "INTEGER", "REAL", "TEXT", "BLOB" }.Contains(d.ToUpperInvariant()) ? "" : d).ToList();
             while (citac.Read())
             {

@@ -107,3 +107,37 @@ CREATE TABLE UlazStavke (
     ArtikalUnos TEXT, Napomena TEXT);
 INSERT INTO UlazStavke (IdUlaz, SSCCID, IdArtikal, Kolicina, KolicinaNar, ArtikalUnos, Napomena)
     VALUES (1001, '00387000000000010015', '1002', 120, 240, '3870000010029', '');
+
+-- Goods out: the customers' orders (by document and sub-order; Status A: to pick, U: being
+-- picked by Korisnik, Z: closed) and their lines (Status N: not done, K: picked, O: skipped),
+-- with where each was picked from and the output pallet it went onto.
+CREATE TABLE IzlazneNarudzbe (
+    BrDok TEXT NOT NULL, BrPodNar TEXT NOT NULL, ErpDokument TEXT NOT NULL,
+    IdPartner TEXT NOT NULL, IdDostavnoMjesto TEXT, Napomena TEXT,
+    Vrijeme DATETIME NOT NULL, Status TEXT NOT NULL, Korisnik TEXT, BrojPaketa INTEGER,
+    PRIMARY KEY (BrDok, BrPodNar));
+INSERT INTO IzlazneNarudzbe VALUES
+    ('IZ-7001', '1', 'ERP-7001', 'K001', 'DM-1', 'Hitno', '2026-12-12 09:00:00', 'A', NULL, 0),
+    ('IZ-7002', '1', 'ERP-7002', 'K002', 'DM-2', '', '2026-12-13 10:00:00', 'A', NULL, 0);
+CREATE TABLE IzlazneStavke (
+    BrDok TEXT NOT NULL, BrPodNar TEXT NOT NULL, Rbr INTEGER NOT NULL,
+    IdArtikal TEXT NOT NULL, KolNar DECIMAL(18,3) NOT NULL, KolIsp DECIMAL(18,3) NOT NULL DEFAULT 0,
+    Status TEXT NOT NULL DEFAULT 'N', Lokacija1Id INTEGER, Sscc1 TEXT, SSCCIzlazni TEXT, Tip TEXT,
+    PRIMARY KEY (BrDok, BrPodNar, Rbr));
+INSERT INTO IzlazneStavke (BrDok, BrPodNar, Rbr, IdArtikal, KolNar) VALUES
+    ('IZ-7001', '1', 1, '1001', 10), ('IZ-7001', '1', 2, '1003', 5), ('IZ-7001', '1', 3, '1004', 20),
+    ('IZ-7002', '1', 1, '1002', 24);
+
+-- Assignment of serial-numbered equipment to electoral units (municipalities): Kolicina 1 is on
+-- stock, KolicinaR 1 is assigned to KodIj.
+INSERT INTO Artikli VALUES ('2001', 'GLASAČKA KUTIJA', 'KOM', '3870000020011'), ('2002', 'SKENER LISTIĆA', 'KOM', '3870000020028');
+CREATE TABLE IzborneJedinice (KodIj TEXT PRIMARY KEY, Naziv TEXT NOT NULL, Zavrseno INTEGER NOT NULL DEFAULT 0, Korisnik TEXT);
+INSERT INTO IzborneJedinice (KodIj, Naziv) VALUES ('001', 'CENTAR SARAJEVO'), ('002', 'NOVI GRAD SARAJEVO'), ('003', 'GRAD MOSTAR');
+CREATE TABLE SerijskiBrojevi (
+    SN TEXT PRIMARY KEY, IdArtikal TEXT NOT NULL,
+    Kolicina DECIMAL(18,3) NOT NULL, KolicinaR DECIMAL(18,3) NOT NULL,
+    KodIj TEXT, Korisnik TEXT);
+INSERT INTO SerijskiBrojevi VALUES
+    ('SN10001', '2001', 1, 0, NULL, NULL), ('SN10002', '2001', 1, 0, NULL, NULL), ('SN10003', '2001', 1, 0, NULL, NULL),
+    ('SN20001', '2002', 1, 0, NULL, NULL), ('SN20002', '2002', 1, 0, NULL, NULL),
+    ('SN10009', '2001', 1, 1, '001', 'marko@example.com'), ('SN10010', '2001', 0, 0, NULL, NULL);

@@ -161,3 +161,188 @@ SELECT CASE WHEN changes() > 0 THEN 0 ELSE 1 END AS Informacija,
        CASE WHEN changes() > 0 THEN 'Dokument ' || @BrojDokumenta || ' je zaključen.'
             WHEN EXISTS (SELECT 1 FROM Ulazi WHERE IdUlaz = @BrojDokumenta AND Status = 1) THEN 'Dokument nema stavki.'
             ELSE 'Dokument nije u unosu.' END AS Poruka;
+
+-- Goods out (Izlazi).
+
+CREATE PROCEDURE sp_HHT_PregledNarudzbi AS
+SELECT n.BrDok AS BRDOK, n.ErpDokument AS ERPDokUMENT, n.IdPartner AS idpartner, p.NazivPartnera AS nazivpartnera,
+       n.IdDostavnoMjesto AS iddostavnomjesto, n.BrPodNar AS brpnar,
+       (SELECT COUNT(*) FROM IzlazneStavke s WHERE s.BrDok = n.BrDok AND s.BrPodNar = n.BrPodNar) AS brojstavki,
+       n.Status AS status, ifnull(n.Korisnik, '') AS korisnik, n.Napomena AS napomena, n.Vrijeme AS vrijeme
+FROM IzlazneNarudzbe n JOIN Partneri p ON p.IdPartner = n.IdPartner
+WHERE n.Status = 'A'
+ORDER BY n.Vrijeme;
+
+-- The order this user has started and not closed.
+CREATE PROCEDURE sp_AND_PregledNarudzbiKorisnik AS
+SELECT n.BrDok AS BRDOK, n.ErpDokument AS ERPDokUMENT, n.IdPartner AS idpartner, p.NazivPartnera AS nazivpartnera,
+       n.IdDostavnoMjesto AS iddostavnomjesto, n.BrPodNar AS brpnar,
+       (SELECT COUNT(*) FROM IzlazneStavke s WHERE s.BrDok = n.BrDok AND s.BrPodNar = n.BrPodNar) AS brojstavki,
+       n.Status AS status, n.Korisnik AS korisnik, n.Napomena AS napomena, n.Vrijeme AS vrijeme
+FROM IzlazneNarudzbe n JOIN Partneri p ON p.IdPartner = n.IdPartner
+WHERE n.Status = 'U' AND n.Korisnik = @Kor;
+
+CREATE PROCEDURE sp_AND_Add_IzlazZaglavlje AS
+UPDATE IzlazneNarudzbe SET Status = 'U', Korisnik = @Korisnik
+WHERE BrDok = @BROJDOKUMENTA AND BrPodNar = @BROJPODNARUDZBE AND Status = 'A';
+SELECT CASE WHEN changes() > 0 THEN 0 ELSE 1 END AS Informacija,
+       CASE WHEN changes() > 0 THEN 'Započet je izlaz ' || @BROJDOKUMENTA || '.' ELSE 'Narudžba nije slobodna za izlaz.' END AS Poruka;
+
+CREATE PROCEDURE sp_AND_IzlazStatistika AS
+SELECT COUNT(*) AS Ukupno, ifnull(SUM(Status = 'K'), 0) AS Komisionirano, ifnull(SUM(Status = 'O'), 0) AS Otkazano,
+       ifnull(SUM(Status = 'N'), 0) AS NijeObradjeno
+FROM IzlazneStavke WHERE BrDok = @BrojDokumenta AND BrPodNar = @BrojPodDokumenta;
+
+-- Tip O: the next line to pick, with the pallet to take it from (the earliest expiry on stock).
+CREATE PROCEDURE sp_IzlazNarKupacStavkeAuto AS
+SELECT a.NazivArtikla AS nazart, s.IdArtikal AS sifart, a.PrimarniBarKod AS primarnibarkod, s.KolNar AS kolnar,
+       z.SSCC AS sscc, l.Oznaka AS lokacija_a, z.LokacijaId AS lokacijaid, s.Rbr AS rbr
+FROM IzlazneStavke s JOIN Artikli a ON a.IdArtikal = s.IdArtikal
+LEFT JOIN Zalihe z ON z.Id = (SELECT Id FROM Zalihe WHERE IdArtikal = s.IdArtikal AND Kolicina > 0 ORDER BY RokTrajanja, Id LIMIT 1)
+LEFT JOIN Lokacije l ON l.LokacijaId = z.LokacijaId
+WHERE s.BrDok = @BrojDokumenta AND s.BrPodNar = @BrojPodnarudzbe AND s.Status = 'N'
+  AND (@Tip = 'O' OR s.Rbr = @RBRStavke)
+ORDER BY s.Rbr LIMIT 1;
+
+-- A location (Tip 1: by id, 2: by code or barcode) that has the article on stock.
+CREATE PROCEDURE sp_GetLokacijaArtikal AS
+SELECT DISTINCT l.LokacijaId, l.Oznaka
+FROM Lokacije l JOIN Zalihe z ON z.LokacijaId = l.LokacijaId AND z.IdArtikal = @Artikal AND z.Kolicina > 0
+WHERE (@Tip = 1 AND l.LokacijaId = @LokacijaPar) OR (@Tip = 2 AND (l.Oznaka = @LokacijaPar OR l.BarKod = @LokacijaPar));
+
+-- Enough of the article on that location and pallet.
+CREATE PROCEDURE sp_NarStvCheckUpdate AS
+SELECT Id FROM Zalihe
+WHERE LokacijaId = @Lokacija AND SSCC = @SSCC AND IdArtikal = @Artikal AND Kolicina >= CAST(replace(@Kolicina, ',', '.') AS REAL);
+
+-- The picked quantity of line n, from a location and pallet onto the output pallet (Tip I: again, as a correction).
+CREATE PROCEDURE sp_AND_IzlazStavkeAdd AS
+UPDATE IzlazneStavke SET Status = 'K', KolIsp = @Kolicina, Lokacija1Id = @LokacijaId, Sscc1 = @SSCC, SSCCIzlazni = @SSCCIzlazni, Tip = @Tip
+WHERE BrDok = @BrojDokumenta AND BrPodNar = @BrojPodDokumenta AND Rbr = @RedniBrojStavke AND IdArtikal = @Artikal
+  AND EXISTS (SELECT 1 FROM IzlazneNarudzbe WHERE BrDok = @BrojDokumenta AND BrPodNar = @BrojPodDokumenta AND Status = 'U');
+SELECT CASE WHEN changes() > 0 THEN 0 ELSE 1 END AS Informacija,
+       CASE WHEN changes() > 0 THEN '' ELSE 'Stavka ' || @RedniBrojStavke || ' nije na izlazu koji je u obradi.' END AS Poruka;
+
+CREATE PROCEDURE sp_AND_IzlazStavkePreskoci AS
+UPDATE IzlazneStavke SET Status = 'O', SSCCIzlazni = @SSCCIzlazni
+WHERE BrDok = @BrojDokumenta AND BrPodNar = @BrojPodDokumenta AND Rbr = @RedniBrojStavke AND Status = 'N';
+SELECT CASE WHEN changes() > 0 THEN 0 ELSE 1 END AS Informacija,
+       CASE WHEN changes() > 0 THEN '' ELSE 'Stavka ' || @RedniBrojStavke || ' je već obrađena.' END AS Poruka;
+
+-- The picked line of an article, for a correction.
+CREATE PROCEDURE sp_AND_IzlazStavkaIspravka AS
+SELECT l.Oznaka AS Lokacija, s.Lokacija1Id AS LokacijaId, s.Sscc1 AS Sscc, s.IdArtikal AS SifraArtikla, a.PrimarniBarKod AS Barkod,
+       a.NazivArtikla, l.Oznaka AS Lokacija1, s.Lokacija1Id, s.Sscc1, s.KolIsp AS KolicinaIsporuceno, s.KolNar AS KolicinaNaruceno,
+       s.Rbr AS RBRSTAVKE
+FROM IzlazneStavke s JOIN Artikli a ON a.IdArtikal = s.IdArtikal LEFT JOIN Lokacije l ON l.LokacijaId = s.Lokacija1Id
+WHERE s.BrDok = @BrojDokumenta AND s.BrPodNar = @BrojPodDokumenta AND s.IdArtikal = @SifraArtikla AND s.Status = 'K';
+
+CREATE PROCEDURE sp_FrmIzlazNarKupStavke AS
+SELECT s.Rbr AS RBR, s.IdArtikal AS SIFART, a.NazivArtikla AS NAZART, s.KolNar AS KOLNAR, s.KolIsp AS KOLISP,
+       ifnull(s.Sscc1, '') AS SSCC, ifnull(l.Oznaka, '') AS LOKACIJA, s.Lokacija1Id AS LokacijaId, s.Status AS TIP,
+       CASE WHEN s.Status = 'N' THEN '0' ELSE '1' END AS OBRADJENO, a.PrimarniBarKod, s.KolIsp - s.KolNar AS Razlika
+FROM IzlazneStavke s JOIN Artikli a ON a.IdArtikal = s.IdArtikal LEFT JOIN Lokacije l ON l.LokacijaId = s.Lokacija1Id
+WHERE s.BrDok = @BrojDokumenta AND s.BrPodNar = @BrojPodnarudzbe
+ORDER BY s.Rbr;
+
+CREATE PROCEDURE sp_IzlRazlike AS
+SELECT s.IdArtikal AS SIFRAARTIKLA, a.NazivArtikla AS NAZIVARTIKLA, s.KolNar AS KOLNARUCENO, s.KolIsp AS KOLISPORUCENO,
+       s.KolIsp - s.KolNar AS RAZLIKA, a.PrimarniBarKod
+FROM IzlazneStavke s JOIN Artikli a ON a.IdArtikal = s.IdArtikal
+WHERE s.BrDok = @BrDok AND s.BrPodNar = @BrPodnar AND s.KolIsp <> s.KolNar
+ORDER BY s.Rbr;
+
+-- The order is closed: what was picked leaves the pallets it was taken from.
+CREATE PROCEDURE sp_AND_Clo_IzlazZaglavlje AS
+UPDATE Zalihe SET Kolicina = Kolicina - (SELECT SUM(s.KolIsp) FROM IzlazneStavke s
+        WHERE s.BrDok = @BrojDokumenta AND s.BrPodNar = @BrojPodDokumenta AND s.Status = 'K'
+          AND s.Lokacija1Id = Zalihe.LokacijaId AND s.Sscc1 = Zalihe.SSCC AND s.IdArtikal = Zalihe.IdArtikal)
+WHERE EXISTS (SELECT 1 FROM IzlazneNarudzbe WHERE BrDok = @BrojDokumenta AND BrPodNar = @BrojPodDokumenta AND Status = 'U')
+  AND EXISTS (SELECT 1 FROM IzlazneStavke s WHERE s.BrDok = @BrojDokumenta AND s.BrPodNar = @BrojPodDokumenta AND s.Status = 'K'
+          AND s.Lokacija1Id = Zalihe.LokacijaId AND s.Sscc1 = Zalihe.SSCC AND s.IdArtikal = Zalihe.IdArtikal);
+UPDATE IzlazneNarudzbe SET Status = 'Z', BrojPaketa = @BrojPaketa
+WHERE BrDok = @BrojDokumenta AND BrPodNar = @BrojPodDokumenta AND Status = 'U';
+SELECT CASE WHEN changes() > 0 THEN 0 ELSE 1 END AS Informacija,
+       CASE WHEN changes() > 0 THEN 'Dokument ' || @BrojDokumenta || ' je zaključen.' ELSE 'Dokument nije u obradi.' END AS Poruka;
+
+-- An outbound (Smjer 1) or inbound location, by id (Tip 1) or by code or barcode (Tip 2).
+CREATE PROCEDURE sp_AND_GetUlaznoIzlaznaLokacija AS
+SELECT LokacijaId, Oznaka FROM Lokacije
+WHERE Tip = CASE WHEN @Smjer = 1 THEN 'I' ELSE 'U' END
+  AND ((@Tip = 1 AND LokacijaId = @LokacijaPar) OR (@Tip = 2 AND (Oznaka = @LokacijaPar OR BarKod = @LokacijaPar)));
+
+-- The orders whose picks went onto the output pallet.
+CREATE PROCEDURE sp_AND_IzlazKontrola AS
+SELECT n.BrDok AS BrojDokumenta, n.BrPodNar AS BrojPodDokumenta, @SSCC AS SSCC, n.Status,
+       (SELECT COUNT(*) FROM IzlazneStavke s WHERE s.BrDok = n.BrDok AND s.BrPodNar = n.BrPodNar) AS Ukupno,
+       (SELECT COUNT(*) FROM IzlazneStavke s WHERE s.BrDok = n.BrDok AND s.BrPodNar = n.BrPodNar AND s.Status = 'K') AS Komisionirano,
+       (SELECT COUNT(*) FROM IzlazneStavke s WHERE s.BrDok = n.BrDok AND s.BrPodNar = n.BrPodNar AND s.Status = 'O') AS Otkazano,
+       (SELECT COUNT(*) FROM IzlazneStavke s WHERE s.BrDok = n.BrDok AND s.BrPodNar = n.BrPodNar AND s.Status = 'N') AS NijeObradjeno,
+       p.NazivPartnera AS Partner, n.IdDostavnoMjesto AS DostavnoMjesto, n.Korisnik
+FROM IzlazneNarudzbe n JOIN Partneri p ON p.IdPartner = n.IdPartner
+WHERE EXISTS (SELECT 1 FROM IzlazneStavke s WHERE s.BrDok = n.BrDok AND s.BrPodNar = n.BrPodNar AND s.SSCCIzlazni = @SSCC);
+
+CREATE PROCEDURE sp_AND_IzlazKontrolaStavke AS
+SELECT s.Rbr AS RBR, s.IdArtikal AS SIFART, a.NazivArtikla AS NAZART, s.KolNar AS KOLNAR, s.KolIsp AS KOLISP, s.SSCCIzlazni AS SSCC,
+       ifnull(l.Oznaka, '') AS LOKACIJA, s.Lokacija1Id AS LOKACIJAID, a.PrimarniBarKod, s.Status AS TIP,
+       CASE WHEN s.Status = 'N' THEN '0' ELSE '1' END AS Obradjeno
+FROM IzlazneStavke s JOIN Artikli a ON a.IdArtikal = s.IdArtikal LEFT JOIN Lokacije l ON l.LokacijaId = s.Lokacija1Id
+WHERE s.BrDok = @BrojDokumenta AND s.BrPodNar = @BrojPodDokumenta AND s.SSCCIzlazni = @SSCC
+  AND (ifnull(@Artikal, '') = '' OR s.IdArtikal = @Artikal)
+ORDER BY s.Rbr;
+
+-- Everything picked onto output pallet Sa goes onto pallet Na.
+CREATE PROCEDURE sp_AND_IzlazKonsolidacija AS
+UPDATE IzlazneStavke SET SSCCIzlazni = @SSCCNa
+WHERE SSCCIzlazni = @SSCCSa AND @SSCCNa <> '' AND @SSCCNa <> @SSCCSa;
+SELECT CASE WHEN changes() > 0 THEN 0 ELSE 1 END AS Informacija,
+       CASE WHEN changes() > 0 THEN 'Paleta ' || @SSCCSa || ' je prebačena na paletu ' || @SSCCNa || '.'
+            WHEN @SSCCNa = '' OR @SSCCNa = @SSCCSa THEN 'Unesite drugu ciljnu paletu.'
+            ELSE 'Paleta ' || @SSCCSa || ' nema stavki.' END AS Poruka;
+
+-- Stock by location (Tip 1: its id), pallet (Tip 2) or article (Tip 3: its code or barcode).
+CREATE PROCEDURE sp_ProvjeraLokacijeSSCCArrtikal AS
+SELECT z.LokacijaId AS SifraLokacije, l.Oznaka AS Lokacija, z.SSCC AS Sscc, z.IdArtikal AS SifraArtikla, a.NazivArtikla,
+       z.Kolicina, z.Jci, z.Lot, z.RokTrajanja
+FROM Zalihe z JOIN Lokacije l ON l.LokacijaId = z.LokacijaId JOIN Artikli a ON a.IdArtikal = z.IdArtikal
+WHERE z.Kolicina > 0
+  AND ((@Tip = 1 AND z.LokacijaId = @Uslov) OR (@Tip = 2 AND z.SSCC = @Uslov)
+       OR (@Tip = 3 AND (z.IdArtikal = @Uslov OR a.PrimarniBarKod = @Uslov)))
+ORDER BY l.Oznaka, z.SSCC;
+
+-- Assignment (Zaduzenje).
+
+CREATE PROCEDURE sp_AND_GetIj AS
+SELECT KodIj, Naziv FROM IzborneJedinice ORDER BY KodIj;
+
+CREATE PROCEDURE sp_AND_GetMatSn AS
+SELECT a.NazivArtikla, CAST(s.IdArtikal AS INTEGER) AS ArtilaId, s.Kolicina, s.KolicinaR
+FROM SerijskiBrojevi s JOIN Artikli a ON a.IdArtikal = s.IdArtikal
+WHERE s.SN = @SN;
+
+CREATE PROCEDURE sp_AND_ZaduzenjeAdd AS
+UPDATE SerijskiBrojevi SET KolicinaR = 1, KodIj = @IJ, Korisnik = @Korisnik
+WHERE SN = @Sn AND Kolicina = 1 AND KolicinaR = 0 AND EXISTS (SELECT 1 FROM IzborneJedinice WHERE KodIj = @IJ AND Zavrseno = 0);
+SELECT CASE WHEN changes() > 0 THEN 0 ELSE 1 END AS Informacija,
+       CASE WHEN changes() > 0 THEN 'SN ' || @Sn || ' je zadužen.'
+            WHEN NOT EXISTS (SELECT 1 FROM IzborneJedinice WHERE KodIj = @IJ AND Zavrseno = 0) THEN 'Izborna jedinica je zatvorena.'
+            ELSE 'SN ' || @Sn || ' nije slobodan.' END AS Poruka;
+
+CREATE PROCEDURE sp_AND_GetStavkeIj AS
+SELECT s.SN, a.NazivArtikla AS Nazivartikla
+FROM SerijskiBrojevi s JOIN Artikli a ON a.IdArtikal = s.IdArtikal
+WHERE replace(s.KodIj, ' ', '') = @Ij AND s.KolicinaR = 1
+ORDER BY s.SN;
+
+CREATE PROCEDURE sp_AND_DelSTavkeZaduzenje AS
+UPDATE SerijskiBrojevi SET KolicinaR = 0, KodIj = NULL, Korisnik = NULL
+WHERE SN = @Sn AND KolicinaR = 1 AND NOT EXISTS (SELECT 1 FROM IzborneJedinice WHERE KodIj = SerijskiBrojevi.KodIj AND Zavrseno = 1);
+SELECT CASE WHEN changes() > 0 THEN 0 ELSE 1 END AS Informacija,
+       CASE WHEN changes() > 0 THEN 'SN ' || @Sn || ' je obrisan iz zaduženja.' ELSE 'SN ' || @Sn || ' se ne može obrisati.' END AS Poruka;
+
+CREATE PROCEDURE sp_AND_CloStavkeZaduzenja AS
+UPDATE IzborneJedinice SET Zavrseno = 1, Korisnik = @Korisnik
+WHERE KodIj = @KodIj AND Zavrseno = 0 AND EXISTS (SELECT 1 FROM SerijskiBrojevi WHERE KodIj = @KodIj AND KolicinaR = 1);
+SELECT CASE WHEN changes() > 0 THEN 0 ELSE 1 END AS Informacija,
+       CASE WHEN changes() > 0 THEN 'Zaduženje izborne jedinice ' || @KodIj || ' je kompletirano.'
+            ELSE 'Izborna jedinica nema zaduženih stavki ili je već kompletirana.' END AS Poruka;

@@ -14,7 +14,7 @@ namespace LoyaltyCard.Tests
             var folder = Telefoni.NoviFolder();
             var telefon = Telefoni.SaServerom(folder);
             var ekran = telefon.Izvrsi("type txtkorisnik admin", "type txtlozinka " + Telefoni.AdminKod(), "tap Prijavi se");
-            Assert.Contains("entry txtport = \"" + Telefoni.Sql.Port + "\"", ekran);
+            Assert.Contains("entry txtport = \"" + Telefoni.SqlServer.Port + "\"", ekran);
             ekran = telefon.Izvrsi("type txtbaza ", "tap confirmation.png");
             Assert.Contains("ALERT Greška !: Sva polja moraju biti popunjena !", ekran);
             telefon.Izvrsi("answer Zatvori", "tap brisi.png", "answer Yes", "back");
@@ -120,8 +120,8 @@ namespace LoyaltyCard.Tests
         [Fact]
         public void ForgottenPasswordIsReplacedAfterTheSecurityAnswer()
         {
-            Telefoni.Sql.Baza.Tekst("INSERT INTO Korisnici (ImePrezime, Email, Lozinka, PitanjeId, Odgovor, BrojKartice, Tip, StatusId) " +
-                "VALUES ('Zaboravni', 'zab@example.com', 'GU0ZMkrltwVUEPMDKs1v6g==', 2, 'Hasan', '2000000001', '1', '1')", new System.Collections.Generic.List<SqlServer.Vrijednost>());
+            Telefoni.Sql("INSERT INTO Korisnici (ImePrezime, Email, Lozinka, PitanjeId, Odgovor, BrojKartice, Tip, StatusId) " +
+                "VALUES ('Zaboravni', 'zab@example.com', 'GU0ZMkrltwVUEPMDKs1v6g==', 2, 'Hasan', '2000000001', '1', '1')");
             var telefon = Telefoni.SaServerom();
             var ekran = telefon.Izvrsi("tap Zaboravio lozinku", "type txtkorisnik zab@example.com", "pick cbopitanje 1", "type txtodgovor Pogresan", "tap NOVA ŠIFRA");
             Assert.Contains("ALERT Greška!: Podaci koje ste unijeli nisu ispravni.", ekran);

@@ -16,7 +16,7 @@ namespace LoyaltyCard.Tests
     /// </summary>
     static class Telefoni
     {
-        public static readonly SqlServer.Server Sql = new SqlServer.Server(0, AppContext.BaseDirectory);
+        public static readonly global::SqlServer.Server SqlServer = new global::SqlServer.Server(0, AppContext.BaseDirectory);
         public static readonly WebApi.WebServer Web = PokreniWeb();
 
         // The web hosts are reached through the stand-in's proxy, set before the app makes its
@@ -69,20 +69,27 @@ namespace LoyaltyCard.Tests
         {
             var telefon = Pokreni(folder);
             telefon.Izvrsi("type txtkorisnik admin", "type txtlozinka " + AdminKod(), "tap Prijavi se", "answer Zatvori",
-                "type txtskladiste 1", "type txtipadresa 127.0.0.1", "type txtport " + Sql.Port, "type txtbaza db_loyaltyapp",
+                "type txtskladiste 1", "type txtipadresa 127.0.0.1", "type txtport " + SqlServer.Port, "type txtbaza db_loyaltyapp",
                 "type txtbazaun app", "type txtbazapwd tajna", "tap confirmation.png", "answer Zatvori");
             return telefon;
         }
 
         /// <summary>
-        /// A warehouse user signed in, on the menu.
+        /// A warehouse user signed in, on the menu; another user than marko is made first.
         /// </summary>
-        public static Telefon Skladistar()
+        public static Telefon Skladistar(string korisnik = "marko@example.com")
         {
+            Sql("INSERT INTO Korisnici (ImePrezime, Email, Lozinka, BrojKartice, Tip, StatusId) SELECT 'Skladištar', '" + korisnik +
+                "', 'DctOABwN3+dSqbvnl24g5g==', '9' || (SELECT COUNT(*) FROM Korisnici), '2', '1' WHERE NOT EXISTS (SELECT 1 FROM Korisnici WHERE Email = '" + korisnik + "')");
             var telefon = SaServerom();
-            telefon.Izvrsi("type txtkorisnik marko@example.com", "type txtlozinka lozinka2", "tap Prijavi se");
+            telefon.Izvrsi("type txtkorisnik " + korisnik, "type txtlozinka lozinka2", "tap Prijavi se");
             return telefon;
         }
+
+        /// <summary>
+        /// SQL run straight on the stand-in's data, to set up what a test starts from.
+        /// </summary>
+        public static void Sql(string sql) => SqlServer.Baza.Tekst(sql, new System.Collections.Generic.List<global::SqlServer.Vrijednost>());
 
         /// <summary>
         /// Runs the commands one after another and returns the last screen.
@@ -103,6 +110,6 @@ namespace LoyaltyCard.Tests
         /// One value of the stand-in server's data.
         /// </summary>
         public static object Podatak(string sql) =>
-            Sql.Baza.Tekst(sql, new System.Collections.Generic.List<SqlServer.Vrijednost>()).Tabele[0].Redovi.FirstOrDefault()?[0];
+            SqlServer.Baza.Tekst(sql, new System.Collections.Generic.List<global::SqlServer.Vrijednost>()).Tabele[0].Redovi.FirstOrDefault()?[0];
     }
 }

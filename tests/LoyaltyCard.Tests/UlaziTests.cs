@@ -51,7 +51,7 @@ namespace LoyaltyCard.Tests
         {
             var sql = "INSERT INTO Ulazi VALUES (NULL, getdate(), '5002', 'OTP-8', '', 'D002', 'marko@example.com', '', '1', 1, 2);" +
                 "INSERT INTO UlazStavke (IdUlaz, SSCCID, IdArtikal, Kolicina, KolicinaNar) VALUES (last_insert_rowid(), '" + sscc + "', '1002', 60, 240)";
-            Telefoni.Sql.Baza.Tekst(sql, new System.Collections.Generic.List<SqlServer.Vrijednost>());
+            Telefoni.Sql(sql);
         }
 
         [Fact]
@@ -80,9 +80,9 @@ namespace LoyaltyCard.Tests
             var ekran = telefon.Izvrsi("answer Ok", "type txtean 3870000010012");
             Assert.Contains("label txtnazivartikla: KAFA ZLATNA 500 G", ekran);
             Assert.Contains("label txtjmj: KOM", ekran);
-            Assert.Contains("entry txtnaruceno = \"100.00\"", ekran);
+            Assert.Contains("entry txtnaruceno = \"100.000\"", ekran);
             ekran = telefon.Izvrsi("type txtkolicina 40", "tap btnDodaj", "answer Da", "tab Stavke");
-            Assert.Contains("Šifra artikla: | 1001 | Naziv artikla: | KAFA ZLATNA 500 G | JMJ: | KOM | Količina: | 40.00 | Naručena količina: | 100.00 | SSCC: | 00387000000000030011", ekran);
+            Assert.Contains("Šifra artikla: | 1001 | Naziv artikla: | KAFA ZLATNA 500 G | JMJ: | KOM | Količina: | 40.000 | Naručena količina: | 100.000 | SSCC: | 00387000000000030011", ekran);
             ekran = telefon.Izvrsi("tab Razlike");
             Assert.Contains("Šifra artikla: | 1001 | Naziv artikla: | KAFA ZLATNA 500 G | Količina naručeno: | 100 | Količina zaprimljeno: | 40 | Razlika: | -60", ekran);
             Assert.DoesNotContain("1001", telefon.Izvrsi("type txtpretragaraz 1004"));
@@ -90,7 +90,7 @@ namespace LoyaltyCard.Tests
             ekran = telefon.Izvrsi("tab Stavke", "type txtpretraga 0030011", "pick aa 0", "tap btnIspravi");
             Assert.Contains("entry txtsscc = \"00387000000000030011\" (SSCC) [disabled]", ekran);
             ekran = telefon.Izvrsi("type txtkolicina 100", "tap btnDodaj", "tab Stavke", "type txtpretraga 1001");
-            Assert.Contains("Količina: | 100.00 | Naručena količina: | 100.00", ekran);
+            Assert.Contains("Količina: | 100.000 | Naručena količina: | 100.000", ekran);
 
             telefon.Izvrsi("tab Pregled", "tap btnNapomena", "type txtnapomena Bez oštećenja", "tap Prihvati", "answer Ok", "back");
             Assert.Contains("ALERT Info...: Dokument", telefon.Izvrsi("tap btnUPripremu", "answer Da"));

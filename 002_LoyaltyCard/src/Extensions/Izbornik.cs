@@ -18,6 +18,7 @@ namespace LoyaltyCard.Extensions
             var stavke = new StackLayout { VerticalOptions = LayoutOptions.Start, Spacing = 5, Padding = 10 };
             Dodaj(stavke, "ULAZI", () => new UlazGlavna());
             Dodaj(stavke, "IZLAZI", () => new Izlazi.IzlazGlavna());
+            Dodaj(stavke, "SKENER", () => new Izlazi.IzlaziPriprema());
             Dodaj(stavke, "INVENTURA", () => new Inventura.InventureGlavna());
             Dodaj(stavke, "SKLADIŠTENJE", () => new Skladistenje.SkladistenjeGlavna());
             Dodaj(stavke, "PRENOSI", () => new Prenos.PrenosGlavna());
