@@ -207,6 +207,7 @@ namespace Phone
                 case "check":
                     if (Nadji(ostatak) is CheckBox kvacica) kvacica.SetValueFromRenderer(CheckBox.IsCheckedProperty, !kvacica.IsChecked);
                     else if (Nadji(ostatak) is Switch prekidac) prekidac.SetValueFromRenderer(Switch.IsToggledProperty, !prekidac.IsToggled);
+                    else if (Nadji(ostatak) is RadioButton radio) radio.SetValueFromRenderer(RadioButton.IsCheckedProperty, true);
                     else throw new InvalidOperationException(ostatak + " is not a check box or a switch");
                     break;
                 case "tab":
@@ -338,6 +339,7 @@ namespace Phone
             switch (e)
             {
                 case Button b: return b.Text;
+                case RadioButton r: return r.Content?.ToString();
                 case Label l: return l.Text ?? l.FormattedText?.ToString();
                 case Entry en: return en.Placeholder;
                 case Picker p: return p.Title;
@@ -411,6 +413,8 @@ namespace Phone
                 case CheckBox c:
                     var oznaka = c.GetType().GetProperty("Label")?.GetValue(c);
                     return "check " + (Ime(c) ?? "") + " [" + (c.IsChecked ? "x" : " ") + "]" + (oznaka == null ? "" : " " + oznaka);
+                case RadioButton r:
+                    return "radio " + (Ime(r) ?? "") + " (" + (r.IsChecked ? "x" : " ") + ") " + r.Content;
                 case Switch s:
                     return "switch " + (Ime(s) ?? "") + " [" + (s.IsToggled ? "x" : " ") + "]";
                 case Picker p:

@@ -22,6 +22,8 @@ namespace SqlServer
         {
             veza.Open();
             veza.CreateFunction("getdate", () => DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss"));
+            // dio(@Str, n): the n-th field of a payload joined with '¤', as the app sends some.
+            veza.CreateFunction("dio", (string tekst, long n) => (tekst ?? "").Split('¤').ElementAtOrDefault((int)n - 1) ?? "");
             Izvrsi(File.ReadAllText(Path.Combine(folder, "baza.sql")), new List<Vrijednost>());
             var tekst = File.ReadAllText(Path.Combine(folder, "procedure.sql"));
             var zaglavlja = Regex.Matches(tekst, @"^CREATE PROCEDURE (\w+)(?: WHEN (@\w+) = (\S+))? AS\r?$", RegexOptions.Multiline);

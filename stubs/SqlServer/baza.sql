@@ -141,3 +141,17 @@ INSERT INTO SerijskiBrojevi VALUES
     ('SN10001', '2001', 1, 0, NULL, NULL), ('SN10002', '2001', 1, 0, NULL, NULL), ('SN10003', '2001', 1, 0, NULL, NULL),
     ('SN20001', '2002', 1, 0, NULL, NULL), ('SN20002', '2002', 1, 0, NULL, NULL),
     ('SN10009', '2001', 1, 1, '001', 'marko@example.com'), ('SN10010', '2001', 0, 0, NULL, NULL);
+
+-- Stock-taking: the open counts and the counted lines.
+CREATE TABLE Inventure (BrInv TEXT PRIMARY KEY, TipDok TEXT NOT NULL, NazDok TEXT NOT NULL, SifSkl TEXT NOT NULL, NazSkl TEXT NOT NULL, Status TEXT NOT NULL, Korisnik TEXT);
+INSERT INTO Inventure VALUES
+    ('INV-2026-01', 'INV', 'REDOVNA INVENTURA', '1', 'CENTRALNO SKLADIŠTE', 'A', NULL),
+    ('INV-2025-09', 'INV', 'VANREDNA INVENTURA', '1', 'CENTRALNO SKLADIŠTE', 'Z', NULL);
+CREATE TABLE InventuraStavke (
+    Rbr INTEGER PRIMARY KEY, BrInv TEXT NOT NULL, LokacijaId INTEGER NOT NULL, SSCC TEXT NOT NULL, IdArtikal TEXT NOT NULL,
+    Lot TEXT NOT NULL, RokTrajanja DATETIME NOT NULL, Kolicina DECIMAL(18,3) NOT NULL, Korisnik TEXT, TipDok TEXT, Skladiste TEXT);
+
+-- Which articles are picked from which location, with the least and most pieces kept there (the
+-- table the app's own SQL names).
+CREATE TABLE WMS_LOKACIJE_ARTIKLI (LOKACIJAID INTEGER NOT NULL, IDARTIKAL TEXT NOT NULL, DATUMIZMJENE DATETIME, minkomadi DECIMAL(18,3), maxkomadi DECIMAL(18,3));
+INSERT INTO WMS_LOKACIJE_ARTIKLI VALUES (11, '1001', '2026-11-01 08:00:00', 10, 100), (12, '1003', '2026-11-01 08:00:00', 5, 50);

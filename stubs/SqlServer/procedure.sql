@@ -346,3 +346,139 @@ WHERE KodIj = @KodIj AND Zavrseno = 0 AND EXISTS (SELECT 1 FROM SerijskiBrojevi 
 SELECT CASE WHEN changes() > 0 THEN 0 ELSE 1 END AS Informacija,
        CASE WHEN changes() > 0 THEN 'Zaduženje izborne jedinice ' || @KodIj || ' je kompletirano.'
             ELSE 'Izborna jedinica nema zaduženih stavki ili je već kompletirana.' END AS Poruka;
+
+-- Stock-taking (Inventura).
+
+CREATE PROCEDURE sp_GetAktivneInventure AS
+SELECT i.BrInv AS BRDOK, i.TipDok AS TIPDOK, i.NazDok AS NAZDOK,
+       (SELECT COUNT(*) FROM InventuraStavke s WHERE s.BrInv = i.BrInv) AS BRSTV, i.SifSkl AS SIFSKL, i.NazSkl AS NAZSKL
+FROM Inventure i
+WHERE i.Status = 'A' AND (i.Korisnik IS NULL OR i.Korisnik = @Korisnik)
+ORDER BY i.BrInv;
+
+-- A location by its id (Tip 1) or its code or barcode (Tip 2).
+CREATE PROCEDURE sp_GetLokacija AS
+SELECT LokacijaId AS ID, Oznaka AS pozicija FROM Lokacije
+WHERE (@Tip = 1 AND LokacijaId = @LokacijaPar) OR (@Tip = 2 AND (Oznaka = @LokacijaPar OR BarKod = @LokacijaPar));
+
+-- Is the location¤SSCC¤article¤lot¤expiry on stock (an empty lot or expiry: any)? 0: yes, 1: no, 2: error.
+CREATE PROCEDURE sp_GetArtikalInventura AS
+SELECT CASE WHEN NOT EXISTS (SELECT 1 FROM Inventure WHERE BrInv = @BrojInventure AND Status = 'A') THEN 2
+            WHEN EXISTS (SELECT 1 FROM Zalihe WHERE LokacijaId = dio(@Str, 1) AND SSCC = dio(@Str, 2) AND IdArtikal = dio(@Str, 3)
+                         AND (dio(@Str, 4) = '' OR Lot = dio(@Str, 4))) THEN 0
+            ELSE 1 END AS Informacija,
+       CASE WHEN NOT EXISTS (SELECT 1 FROM Inventure WHERE BrInv = @BrojInventure AND Status = 'A') THEN 'Inventura nije otvorena.' ELSE '' END AS Poruka,
+       (SELECT CAST(SUM(Kolicina) AS TEXT) FROM Zalihe WHERE LokacijaId = dio(@Str, 1) AND SSCC = dio(@Str, 2) AND IdArtikal = dio(@Str, 3)) AS Zaliha;
+
+-- Tip 1: a counted line (location¤SSCC¤article¤lot¤expiry¤quantity¤user¤type¤warehouse¤-);
+-- an empty lot and expiry are those on stock.
+CREATE PROCEDURE sp_SetArtikalInventura WHEN @Tip = 1 AS
+INSERT INTO InventuraStavke (BrInv, LokacijaId, SSCC, IdArtikal, Lot, RokTrajanja, Kolicina, Korisnik, TipDok, Skladiste)
+SELECT @BrojInventure, dio(@Str, 1), dio(@Str, 2), dio(@Str, 3),
+       coalesce(nullif(dio(@Str, 4), ''), (SELECT Lot FROM Zalihe WHERE LokacijaId = dio(@Str, 1) AND SSCC = dio(@Str, 2) AND IdArtikal = dio(@Str, 3)), ''),
+       coalesce(nullif(dio(@Str, 5), ''), (SELECT RokTrajanja FROM Zalihe WHERE LokacijaId = dio(@Str, 1) AND SSCC = dio(@Str, 2) AND IdArtikal = dio(@Str, 3)), '2050-01-01'),
+       CAST(dio(@Str, 6) AS REAL), dio(@Str, 7), dio(@Str, 8), dio(@Str, 9)
+WHERE EXISTS (SELECT 1 FROM Inventure WHERE BrInv = @BrojInventure AND Status = 'A')
+  AND EXISTS (SELECT 1 FROM Artikli WHERE IdArtikal = dio(@Str, 3));
+SELECT CASE WHEN changes() > 0 THEN 0 ELSE 1 END AS Informacija,
+       CASE WHEN changes() > 0 THEN 'Stavka ' || last_insert_rowid() || ' je unesena na inventuru.' ELSE 'Stavka nije unesena.' END AS Poruka;
+
+-- Tip 2: the counted line rbr (the tenth field) corrected.
+CREATE PROCEDURE sp_SetArtikalInventura WHEN @Tip = 2 AS
+UPDATE InventuraStavke SET LokacijaId = dio(@Str, 1), SSCC = dio(@Str, 2), IdArtikal = dio(@Str, 3), Kolicina = CAST(dio(@Str, 6) AS REAL), Korisnik = dio(@Str, 7)
+WHERE Rbr = dio(@Str, 10) AND BrInv = @BrojInventure;
+SELECT CASE WHEN changes() > 0 THEN 0 ELSE 1 END AS Informacija,
+       CASE WHEN changes() > 0 THEN 'Stavka ' || dio(@Str, 10) || ' je ispravljena.' ELSE 'Stavka ' || dio(@Str, 10) || ' ne postoji.' END AS Poruka;
+
+-- The count's lines on a location (Tip 1: its id), pallet (Tip 2) or article (Tip 3: code or barcode).
+CREATE PROCEDURE sp_InventuraStavkeProvjera AS
+SELECT s.Rbr, s.LokacijaId AS LokacijaID, l.Oznaka AS SifraLokacije, s.SSCC, s.IdArtikal AS ArtikalId, a.NazivArtikla, s.Kolicina, s.Lot, s.RokTrajanja
+FROM InventuraStavke s JOIN Lokacije l ON l.LokacijaId = s.LokacijaId JOIN Artikli a ON a.IdArtikal = s.IdArtikal
+WHERE s.BrInv = @BrInv
+  AND ((@Tip = 1 AND s.LokacijaId = @Uslov) OR (@Tip = 2 AND s.SSCC = @Uslov) OR (@Tip = 3 AND (s.IdArtikal = @Uslov OR a.PrimarniBarKod = @Uslov)))
+ORDER BY s.Rbr;
+
+-- Storage (Skladistenje).
+
+CREATE PROCEDURE sp_GetAdresiranjeLokacija AS
+SELECT w.LOKACIJAID AS lokacijaid, w.IDARTIKAL AS idartikal, w.minkomadi, w.maxkomadi, l.Oznaka AS pozicija, a.NazivArtikla AS nazivartikla
+FROM WMS_LOKACIJE_ARTIKLI w JOIN Lokacije l ON l.LokacijaId = w.LOKACIJAID JOIN Artikli a ON a.IdArtikal = w.IDARTIKAL
+WHERE instr(w.IDARTIKAL, @SifArt) OR instr(a.NazivArtikla, upper(@SifArt)) OR a.PrimarniBarKod = @SifArt
+ORDER BY w.IDARTIKAL, l.Oznaka;
+
+-- May the article be placed on the location: a storage location, not there already.
+CREATE PROCEDURE sp_AdresiranjeProvjera AS
+SELECT CASE WHEN NOT EXISTS (SELECT 1 FROM Lokacije WHERE LokacijaId = @LokacijaId AND Tip = 'S') THEN 1
+            WHEN EXISTS (SELECT 1 FROM WMS_LOKACIJE_ARTIKLI WHERE LOKACIJAID = @LokacijaId AND IDARTIKAL = @SifraArtikla) THEN 1
+            ELSE 0 END AS Informacija,
+       CASE WHEN NOT EXISTS (SELECT 1 FROM Lokacije WHERE LokacijaId = @LokacijaId AND Tip = 'S') THEN 'Lokacija nije skladišna.'
+            WHEN EXISTS (SELECT 1 FROM WMS_LOKACIJE_ARTIKLI WHERE LOKACIJAID = @LokacijaId AND IDARTIKAL = @SifraArtikla) THEN 'Artikal je već adresiran na ovu lokaciju.'
+            ELSE '' END AS Poruka;
+
+CREATE PROCEDURE sp_GetSSCCZaLokaciju AS
+SELECT DISTINCT SSCC FROM Zalihe WHERE LokacijaId = @LokacijaId AND Kolicina > 0 ORDER BY SSCC;
+
+CREATE PROCEDURE sp_GetArtikalZaLokacijuZaSSCC AS
+SELECT DISTINCT z.IdArtikal AS artilaid, a.NazivArtikla AS nazivartikla
+FROM Zalihe z JOIN Artikli a ON a.IdArtikal = z.IdArtikal
+WHERE z.LokacijaId = @LokacijaId AND z.SSCC = @SSCC AND z.Kolicina > 0;
+
+CREATE PROCEDURE sp_GetLotZaLokacijuZaSSCCZaArtikal AS
+SELECT DISTINCT Lot AS lot FROM Zalihe WHERE LokacijaId = @LokacijaId AND SSCC = @SSCC AND IdArtikal = @Artikal AND Kolicina > 0;
+
+CREATE PROCEDURE sp_GetRokZaLokacijuZaSSCCZaArtikalZaLot AS
+SELECT DISTINCT RokTrajanja AS roktrajanja FROM Zalihe
+WHERE LokacijaId = @LokacijaId AND SSCC = @SSCC AND IdArtikal = @Artikal AND Lot = @Lot AND Kolicina > 0;
+
+-- The picking locations the article is addressed to.
+CREATE PROCEDURE sp_GetKLokacija AS
+SELECT l.Oznaka AS klok FROM WMS_LOKACIJE_ARTIKLI w JOIN Lokacije l ON l.LokacijaId = w.LOKACIJAID WHERE w.IDARTIKAL = @SifArt;
+
+CREATE PROCEDURE sp_GetSSCCPostojiNaLokaciji AS
+SELECT SSCC FROM Zalihe WHERE LokacijaId = @LokacijaId AND SSCC = @SSCC AND Kolicina > 0;
+
+CREATE PROCEDURE sp_GetLokacijaZaSSCC AS
+SELECT DISTINCT LokacijaId AS LOKACIJAID FROM Zalihe WHERE SSCC = @SSCC AND Kolicina > 0;
+
+-- A whole pallet (source location¤SSCC¤target location¤note) to another location: status, message.
+CREATE PROCEDURE sp_PrenosSaNa_SSCC AS
+UPDATE Zalihe SET LokacijaId = dio(@Str, 3)
+WHERE LokacijaId = dio(@Str, 1) AND SSCC = dio(@Str, 2) AND Kolicina > 0
+  AND dio(@Str, 3) <> dio(@Str, 1) AND EXISTS (SELECT 1 FROM Lokacije WHERE LokacijaId = dio(@Str, 3));
+SELECT CASE WHEN changes() > 0 THEN '0' ELSE '1' END AS Status,
+       CASE WHEN changes() > 0 THEN 'SSCC ' || dio(@Str, 2) || ' je prebačen na lokaciju ' || (SELECT Oznaka FROM Lokacije WHERE LokacijaId = dio(@Str, 3)) || '.'
+            WHEN dio(@Str, 3) = dio(@Str, 1) THEN 'Ciljna lokacija je ista kao izvorna.'
+            ELSE 'SSCC ' || dio(@Str, 2) || ' nije na izvornoj lokaciji.' END AS Poruka;
+
+-- A quantity of an article (source location¤SSCC¤article¤lot¤expiry¤target location¤SSCC¤quantity¤note)
+-- onto another pallet, with the lot and expiry it has at the source.
+CREATE PROCEDURE sp_PrenosSaNa_Artikal AS
+UPDATE Zalihe SET Kolicina = Kolicina + CAST(dio(@Str, 8) AS REAL)
+WHERE LokacijaId = dio(@Str, 6) AND SSCC = dio(@Str, 7) AND IdArtikal = dio(@Str, 3) AND Lot = dio(@Str, 4)
+  AND (dio(@Str, 6) <> dio(@Str, 1) OR dio(@Str, 7) <> dio(@Str, 2)) AND CAST(dio(@Str, 8) AS REAL) > 0
+  AND EXISTS (SELECT 1 FROM Zalihe WHERE LokacijaId = dio(@Str, 1) AND SSCC = dio(@Str, 2) AND IdArtikal = dio(@Str, 3) AND Lot = dio(@Str, 4)
+              AND Kolicina >= CAST(dio(@Str, 8) AS REAL));
+INSERT INTO Zalihe (LokacijaId, SSCC, IdArtikal, Kolicina, Lot, RokTrajanja, Jci)
+SELECT dio(@Str, 6), dio(@Str, 7), IdArtikal, CAST(dio(@Str, 8) AS REAL), Lot, RokTrajanja, Jci FROM Zalihe
+WHERE LokacijaId = dio(@Str, 1) AND SSCC = dio(@Str, 2) AND IdArtikal = dio(@Str, 3) AND Lot = dio(@Str, 4)
+  AND Kolicina >= CAST(dio(@Str, 8) AS REAL) AND CAST(dio(@Str, 8) AS REAL) > 0
+  AND (dio(@Str, 6) <> dio(@Str, 1) OR dio(@Str, 7) <> dio(@Str, 2))
+  AND EXISTS (SELECT 1 FROM Lokacije WHERE LokacijaId = dio(@Str, 6))
+  AND NOT EXISTS (SELECT 1 FROM Zalihe WHERE LokacijaId = dio(@Str, 6) AND SSCC = dio(@Str, 7) AND IdArtikal = dio(@Str, 3) AND Lot = dio(@Str, 4));
+UPDATE Zalihe SET Kolicina = Kolicina - CAST(dio(@Str, 8) AS REAL)
+WHERE LokacijaId = dio(@Str, 1) AND SSCC = dio(@Str, 2) AND IdArtikal = dio(@Str, 3) AND Lot = dio(@Str, 4)
+  AND Kolicina >= CAST(dio(@Str, 8) AS REAL) AND CAST(dio(@Str, 8) AS REAL) > 0
+  AND (dio(@Str, 6) <> dio(@Str, 1) OR dio(@Str, 7) <> dio(@Str, 2))
+  AND EXISTS (SELECT 1 FROM Zalihe WHERE LokacijaId = dio(@Str, 6) AND SSCC = dio(@Str, 7) AND IdArtikal = dio(@Str, 3) AND Lot = dio(@Str, 4));
+SELECT CASE WHEN changes() > 0 THEN '0' ELSE '1' END AS Status,
+       CASE WHEN changes() > 0 THEN 'Prebačeno je ' || dio(@Str, 8) || ' artikla ' || dio(@Str, 3) || ' na SSCC ' || dio(@Str, 7) || '.'
+            ELSE 'Na izvornom SSCC-u nema dovoljno artikla ' || dio(@Str, 3) || ' za prebacivanje.' END AS Poruka;
+
+-- The source pallet (SSCC¤location¤target SSCC¤location¤note) merged into the target pallet.
+CREATE PROCEDURE sp_Spajanje_SSCC AS
+UPDATE Zalihe SET SSCC = dio(@Str, 3), LokacijaId = dio(@Str, 4)
+WHERE SSCC = dio(@Str, 1) AND LokacijaId = dio(@Str, 2) AND dio(@Str, 1) <> dio(@Str, 3)
+  AND EXISTS (SELECT 1 FROM Zalihe WHERE SSCC = dio(@Str, 3) AND LokacijaId = dio(@Str, 4));
+SELECT CASE WHEN changes() > 0 THEN '0' ELSE '1' END AS Status,
+       CASE WHEN changes() > 0 THEN 'SSCC ' || dio(@Str, 1) || ' je spojen sa SSCC-om ' || dio(@Str, 3) || '.'
+            ELSE 'SSCC-ovi se ne mogu spojiti.' END AS Poruka;

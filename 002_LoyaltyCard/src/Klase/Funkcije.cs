@@ -95,13 +95,13 @@ ref String parametar, ref String odgovor)
             catch (SqlException exj)
             {
 
-                parametar = "0";
+                parametar = "1";
                 odgovor = "Greška SqlException: " + exj;
             }
             catch (Exception exj)
             {
 
-                parametar = "0";
+                parametar = "1";
                 odgovor = "Greška Exception: " + exj;
             }
 

@@ -305,7 +305,7 @@ namespace LoyaltyCard.Skladistenje
 
                         if (vezaSql.State == ConnectionState.Closed)
                             vezaSql.Open();
-                        int rows = (new SqlCommand("select getdate()", vezaSql)).ExecuteNonQuery();
+                        var rows = (new SqlCommand("select getdate()", vezaSql)).ExecuteScalar();
 
                         SqlCommand upiti = new SqlCommand("INSERT INTO dbo.WMS_LOKACIJE_ARTIKLI(LOKACIJAID, IDARTIKAL, DATUMIZMJENE, minkomadi, maxkomadi) VALUES(@LokacijaId, @IdArtikal, @DatumIzmjene, @MinKomadi, @MaxKomadi)", vezaSql);
                         upiti.Parameters.AddWithValue("@LokacijaId", txtlokacijaid.Text);
