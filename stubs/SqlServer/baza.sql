@@ -155,3 +155,23 @@ CREATE TABLE InventuraStavke (
 -- table the app's own SQL names).
 CREATE TABLE WMS_LOKACIJE_ARTIKLI (LOKACIJAID INTEGER NOT NULL, IDARTIKAL TEXT NOT NULL, DATUMIZMJENE DATETIME, minkomadi DECIMAL(18,3), maxkomadi DECIMAL(18,3));
 INSERT INTO WMS_LOKACIJE_ARTIKLI VALUES (11, '1001', '2026-11-01 08:00:00', 10, 100), (12, '1003', '2026-11-01 08:00:00', 5, 50);
+
+-- Transfers: polling stations, and the serial numbers moved from a station to the warehouse
+-- (SKL) or to the central command (GCB).
+CREATE TABLE BirackaMjesta (Id INTEGER PRIMARY KEY, Lokacija TEXT, LokacijaCyr TEXT, MunicipalityCode TEXT, MunicipalityName TEXT, PsCode TEXT NOT NULL, PsName TEXT NOT NULL, PsNameCyr TEXT);
+INSERT INTO BirackaMjesta VALUES
+    (1, 'ŠKOLA MEŠA SELIMOVIĆ', 'ШКОЛА МЕША СЕЛИМОВИЋ', '001', 'CENTAR SARAJEVO', '001A001', 'OŠ MEŠA SELIMOVIĆ', 'ОШ МЕША СЕЛИМОВИЋ'),
+    (2, 'DOM KULTURE', 'ДОМ КУЛТУРЕ', '002', 'NOVI GRAD SARAJEVO', '002A014', 'DOM KULTURE BUĆA POTOK', 'ДОМ КУЛТУРЕ БУЋА ПОТОК'),
+    (3, 'GIMNAZIJA', 'ГИМНАЗИЈА', '003', 'GRAD MOSTAR', '003B007', 'GIMNAZIJA MOSTAR', 'ГИМНАЗИЈА МОСТАР');
+CREATE TABLE PrenosStavke (Id INTEGER PRIMARY KEY, IdPS INTEGER NOT NULL, Sn TEXT NOT NULL UNIQUE, IdMat INTEGER NOT NULL, Na TEXT NOT NULL, Korisnik TEXT, Datum DATETIME);
+INSERT INTO SerijskiBrojevi VALUES
+    ('SN30001', '2002', 1, 1, '001', 'marko@example.com'), ('SN30002', '2002', 1, 1, '001', 'marko@example.com'),
+    ('SN30003', '2001', 1, 1, '003', 'marko@example.com');
+
+-- Replenishment orders (Status A: open, P: paused, Z: closed) and their lines.
+CREATE TABLE Skladista (Id TEXT PRIMARY KEY, Naziv TEXT NOT NULL);
+INSERT INTO Skladista VALUES ('1', 'CENTRALNO SKLADIŠTE');
+CREATE TABLE NaloziDopune (Broj INTEGER PRIMARY KEY, Organizacija TEXT NOT NULL, Datum DATETIME NOT NULL, Korisnik TEXT, Napomena TEXT, Status TEXT NOT NULL);
+INSERT INTO NaloziDopune VALUES (301, '1', '2026-12-11 14:00:00', 'marko@example.com', '', 'P');
+CREATE TABLE NaloziDopuneStavke (Rbr INTEGER PRIMARY KEY, Broj INTEGER NOT NULL, IdArtikal TEXT NOT NULL, Kolicina DECIMAL(18,3) NOT NULL);
+INSERT INTO NaloziDopuneStavke (Broj, IdArtikal, Kolicina) VALUES (301, '1002', 48);

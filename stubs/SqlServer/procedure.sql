@@ -482,3 +482,100 @@ WHERE SSCC = dio(@Str, 1) AND LokacijaId = dio(@Str, 2) AND dio(@Str, 1) <> dio(
 SELECT CASE WHEN changes() > 0 THEN '0' ELSE '1' END AS Status,
        CASE WHEN changes() > 0 THEN 'SSCC ' || dio(@Str, 1) || ' je spojen sa SSCC-om ' || dio(@Str, 3) || '.'
             ELSE 'SSCC-ovi se ne mogu spojiti.' END AS Poruka;
+
+-- Transfers (Prenos).
+
+CREATE PROCEDURE sp_AND_Get_BirackaMjesta AS
+SELECT Id, Lokacija, LokacijaCyr, MunicipalityCode, MunicipalityName, PsCode, PsName, PsNameCyr FROM BirackaMjesta ORDER BY PsCode;
+
+CREATE PROCEDURE sp_AND_GetStavke_Prenos_gcb AS
+SELECT s.Id, b.PsCode AS SaLokacije, s.Na AS NaLokaciju, s.Sn FROM PrenosStavke s JOIN BirackaMjesta b ON b.Id = s.IdPS
+WHERE s.IdPS = @IdPS AND s.Na = 'GCB' ORDER BY s.Id;
+
+CREATE PROCEDURE sp_AND_GetStavke_Prenos_skl AS
+SELECT s.Id, b.PsCode AS SaLokacije, s.Na AS NaLokaciju, s.Sn FROM PrenosStavke s JOIN BirackaMjesta b ON b.Id = s.IdPS
+WHERE s.IdPS = @IdPS AND s.Na = 'SKL' ORDER BY s.Id;
+
+-- A serial number of the station's municipality, of that material, not transferred yet, goes to GCB.
+CREATE PROCEDURE sp_AND_Add_Prenos_gcb AS
+INSERT INTO PrenosStavke (IdPS, Sn, IdMat, Na, Korisnik, Datum)
+SELECT @IdPS, @Sn, @IdMat, 'GCB', @Korisnik, getdate()
+WHERE EXISTS (SELECT 1 FROM SerijskiBrojevi s JOIN BirackaMjesta b ON b.Id = @IdPS
+              WHERE s.SN = @Sn AND CAST(s.IdArtikal AS INTEGER) = @IdMat AND s.KodIj = b.MunicipalityCode)
+  AND NOT EXISTS (SELECT 1 FROM PrenosStavke WHERE Sn = @Sn);
+SELECT CASE WHEN changes() > 0 THEN 0 ELSE 1 END AS Informacija,
+       CASE WHEN changes() > 0 THEN ''
+            WHEN EXISTS (SELECT 1 FROM PrenosStavke WHERE Sn = @Sn) THEN 'SN ' || @Sn || ' je već prenesen.'
+            ELSE 'SN ' || @Sn || ' nije zadužen na opštini biračkog mjesta.' END AS Poruka;
+
+-- The same, to the warehouse (SKL).
+CREATE PROCEDURE sp_AND_Add_Prenos_skl AS
+INSERT INTO PrenosStavke (IdPS, Sn, IdMat, Na, Korisnik, Datum)
+SELECT @IdPS, @Sn, @IdMat, 'SKL', @Korisnik, getdate()
+WHERE EXISTS (SELECT 1 FROM SerijskiBrojevi s JOIN BirackaMjesta b ON b.Id = @IdPS
+              WHERE s.SN = @Sn AND CAST(s.IdArtikal AS INTEGER) = @IdMat AND s.KodIj = b.MunicipalityCode)
+  AND NOT EXISTS (SELECT 1 FROM PrenosStavke WHERE Sn = @Sn);
+SELECT CASE WHEN changes() > 0 THEN 0 ELSE 1 END AS Informacija,
+       CASE WHEN changes() > 0 THEN ''
+            WHEN EXISTS (SELECT 1 FROM PrenosStavke WHERE Sn = @Sn) THEN 'SN ' || @Sn || ' je već prenesen.'
+            ELSE 'SN ' || @Sn || ' nije zadužen na opštini biračkog mjesta.' END AS Poruka;
+
+-- A transfer line, whichever way it went, by its serial number.
+CREATE PROCEDURE sp_AND_DelStavke_Prenos_gcb AS
+DELETE FROM PrenosStavke WHERE Sn = @Sn;
+SELECT CASE WHEN changes() > 0 THEN 0 ELSE 1 END AS Informacija,
+       CASE WHEN changes() > 0 THEN 'Stavka sa SN ' || @Sn || ' je obrisana.' ELSE 'Stavka sa SN ' || @Sn || ' ne postoji.' END AS Poruka;
+
+-- Replenishment orders (Narudzbe).
+
+CREATE PROCEDURE sp_AND_GetNarudzbeAktivne AS
+SELECT n.Broj AS IDBROJDOKUMENTA, n.Organizacija AS IDORGANIZACIJA, s.Naziv AS NAZIVSKLADISTA, n.Datum AS datum,
+       (SELECT COUNT(*) FROM NaloziDopuneStavke x WHERE x.Broj = n.Broj) AS brojstavki, n.Korisnik AS IDKORISNIK
+FROM NaloziDopune n JOIN Skladista s ON s.Id = n.Organizacija
+WHERE n.Status <> 'Z'
+ORDER BY n.Broj;
+
+CREATE PROCEDURE sp_AND_Add_NarudzbaZaglavlje AS
+INSERT INTO NaloziDopune (Organizacija, Datum, Korisnik, Napomena, Status) VALUES ('1', getdate(), @KORISNIK, '', 'A');
+SELECT 0 AS Informacija, 'Kreiran je nalog za dopunu ' || last_insert_rowid() || '.' AS Poruka, last_insert_rowid() AS NOVIBROJDOKUMENTA;
+
+-- Tip 0: a line of the article on an open order (more of it, if it is there already).
+CREATE PROCEDURE sp_AND_Add_NarudzbeStavka WHEN @Tip = 0 AS
+UPDATE NaloziDopuneStavke SET Kolicina = Kolicina + @Kolicina
+WHERE Broj = @BrojDokumenta AND IdArtikal = @ArtikalID AND @Kolicina > 0
+  AND EXISTS (SELECT 1 FROM NaloziDopune WHERE Broj = @BrojDokumenta AND Status <> 'Z');
+INSERT INTO NaloziDopuneStavke (Broj, IdArtikal, Kolicina)
+SELECT @BrojDokumenta, @ArtikalID, @Kolicina
+WHERE changes() = 0 AND @Kolicina > 0
+  AND EXISTS (SELECT 1 FROM NaloziDopune WHERE Broj = @BrojDokumenta AND Status <> 'Z')
+  AND EXISTS (SELECT 1 FROM Artikli WHERE IdArtikal = @ArtikalID)
+  AND NOT EXISTS (SELECT 1 FROM NaloziDopuneStavke WHERE Broj = @BrojDokumenta AND IdArtikal = @ArtikalID);
+SELECT CASE WHEN EXISTS (SELECT 1 FROM NaloziDopuneStavke WHERE Broj = @BrojDokumenta AND IdArtikal = @ArtikalID)
+             AND EXISTS (SELECT 1 FROM NaloziDopune WHERE Broj = @BrojDokumenta AND Status <> 'Z') AND @Kolicina > 0 THEN 0 ELSE 1 END AS Informacija,
+       CASE WHEN NOT EXISTS (SELECT 1 FROM NaloziDopune WHERE Broj = @BrojDokumenta AND Status <> 'Z') THEN 'Nalog nije otvoren.'
+            WHEN NOT (@Kolicina > 0) THEN 'Količina mora biti veća od nule.'
+            WHEN NOT EXISTS (SELECT 1 FROM NaloziDopuneStavke WHERE Broj = @BrojDokumenta AND IdArtikal = @ArtikalID) THEN 'Artikal ne postoji u bazi.'
+            ELSE 'Stavka je spremljena.' END AS Poruka;
+
+-- Tip 1: the quantity of the article's line corrected.
+CREATE PROCEDURE sp_AND_Add_NarudzbeStavka WHEN @Tip = 1 AS
+UPDATE NaloziDopuneStavke SET Kolicina = @Kolicina
+WHERE Broj = @BrojDokumenta AND IdArtikal = @ArtikalID AND @Kolicina > 0
+  AND EXISTS (SELECT 1 FROM NaloziDopune WHERE Broj = @BrojDokumenta AND Status <> 'Z');
+SELECT CASE WHEN changes() > 0 THEN 0 ELSE 1 END AS Informacija,
+       CASE WHEN changes() > 0 THEN 'Stavka je ispravljena.' ELSE 'Stavka za ispravku ne postoji.' END AS Poruka;
+
+CREATE PROCEDURE sp_AND_Get_NarudzeStavke AS
+SELECT s.Rbr AS IDREDNIBROJ, s.IdArtikal AS IDSIFRAARTIKLA, a.NazivArtikla, a.JedinicaMjereId AS JedinicaMjereID, s.Kolicina AS kolicina, a.PrimarniBarKod
+FROM NaloziDopuneStavke s JOIN Artikli a ON a.IdArtikal = s.IdArtikal
+WHERE s.Broj = @BrojDokumenta ORDER BY s.Rbr;
+
+-- TipTr 1: paused; 2: closed (only with lines).
+CREATE PROCEDURE sp_AND_Clo_NarudzbeZaglavlje AS
+UPDATE NaloziDopune SET Status = CASE WHEN @TipTr = '2' THEN 'Z' ELSE 'P' END, Napomena = @Napomena
+WHERE Broj = @BrojDokumenta AND Status <> 'Z'
+  AND (@TipTr = '1' OR EXISTS (SELECT 1 FROM NaloziDopuneStavke WHERE Broj = @BrojDokumenta));
+SELECT CASE WHEN changes() > 0 THEN 0 ELSE 1 END AS Informacija,
+       CASE WHEN changes() > 0 THEN 'Nalog ' || @BrojDokumenta || CASE WHEN @TipTr = '2' THEN ' je zaključen.' ELSE ' je pauziran.' END
+            WHEN EXISTS (SELECT 1 FROM NaloziDopune WHERE Broj = @BrojDokumenta AND Status <> 'Z') THEN 'Nalog nema stavki.'
+            ELSE 'Nalog nije otvoren.' END AS Poruka;

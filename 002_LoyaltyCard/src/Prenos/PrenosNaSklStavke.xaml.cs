@@ -65,8 +65,7 @@ namespace LoyaltyCard.Prenos
                 txtsn.Focus();
                 SelectedTabColor = Xamarin.Forms.Color.AliceBlue;
             }
-
-            if (this.CurrentPage == Children[1])
+            else if (this.CurrentPage == Children[1])
             {
                 SelectedTabColor = Xamarin.Forms.Color.AliceBlue;
                 NapuniStavke();
