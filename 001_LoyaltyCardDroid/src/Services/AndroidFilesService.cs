@@ -17,6 +17,8 @@ using Environment = System.Environment;
 using File = Java.IO.File;
 using Uri = global::Android.Net.Uri;
 
+[assembly: Xamarin.Forms.Dependency(typeof(AndroidFilesService))]
+
 namespace LoyaltyCard.Droid.Services
 {
     public class AndroidFilesService : IFilesService
