@@ -1,5 +1,5 @@
-// The phone's file service, which the Android head hands the app on a phone (IFilesService):
-// downloads into the phone's storage, and opening a file is reported on the screen.
+// Stand-in phone: the file service that the Android head hands the app on a phone
+// (IFilesService). It downloads into the phone's storage and reports a file it opens.
 using System;
 using System.IO;
 using System.Net.Http;

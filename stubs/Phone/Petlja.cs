@@ -1,5 +1,5 @@
-// The phone's main thread: one queue of callbacks pumped on the thread that started the app, so
-// handlers, BeginInvokeOnMainThread, timers and continuations of async methods run in order.
+// Stand-in phone: its main thread, one queue of callbacks pumped on the thread that drives the
+// phone, so handlers, BeginInvokeOnMainThread, timers and continuations run in order.
 using System;
 using System.Collections.Concurrent;
 using System.Diagnostics;

@@ -1,7 +1,6 @@
 // The stand-in phone: starts the app as the Android head does, plays the renderer's part in the
 // page lifecycle, shows the current page as text and takes the user's commands.
 using System;
-using System.Collections;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
@@ -24,8 +23,8 @@ namespace Phone
 
         readonly List<string> poruke = new List<string>();
 
-        public Application App { get; private set; }
-        public List<string> Padovi { get; } = new List<string>();
+        Application App { get; set; }
+        readonly List<string> Padovi = new List<string>();
 
         /// <summary>
         /// Starts the app on this phone. The phone's storage (the app's data folder and the
@@ -53,19 +52,19 @@ namespace Phone
                 MessagingCenter.Subscribe<Page, PromptArguments>(typeof(Telefon), Page.PromptSignalName, (p, a) => trenutni.dijalozi.Add(a));
             }
             trenutni = telefon;
-            {
-                var aplikacija = Type.GetType("LoyaltyCard.App, LoyaltyCard");
-                // A start is a new process of the app: its static state starts from its defaults
-                // (types whose statics have initializers keep them).
-                foreach (var tip in aplikacija.Assembly.GetTypes().Where(t => t.TypeInitializer == null && !t.ContainsGenericParameters))
-                    foreach (var polje in tip.GetFields(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic).Where(f => !f.IsInitOnly && !f.IsLiteral))
-                        polje.SetValue(null, polje.FieldType.IsValueType ? Activator.CreateInstance(polje.FieldType) : null);
-                telefon.App = (Application)Activator.CreateInstance(aplikacija);
-                telefon.App.ModalPushed += (s, e) => telefon.Prikaci(e.Modal, true);
-                telefon.App.ModalPopped += (s, e) => { telefon.Nestaje(e.Modal); telefon.Pojavi(telefon.Vrh); };
-                telefon.App.SendStart();
-                telefon.Prikaci(telefon.App.MainPage, true);
-            }
+            // A start is a new process of the app: its static state starts from its defaults
+            // (types whose statics have initializers keep them), no dialog of the last one is up,
+            // and the database connections the last one left open are gone.
+            foreach (var tip in typeof(LoyaltyCard.App).Assembly.GetTypes().Where(t => t.TypeInitializer == null && !t.ContainsGenericParameters))
+                foreach (var polje in tip.GetFields(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic).Where(f => !f.IsInitOnly && !f.IsLiteral))
+                    polje.SetValue(null, polje.FieldType.IsValueType ? Activator.CreateInstance(polje.FieldType) : null);
+            UserDialogs.Instance.HideLoading();
+            System.Data.SqlClient.SqlConnection.ClearAllPools();
+            telefon.App = new LoyaltyCard.App();
+            telefon.App.ModalPushed += (s, e) => telefon.Prikaci(e.Modal, true);
+            telefon.App.ModalPopped += (s, e) => { telefon.Nestaje(e.Modal); telefon.Pojavi(telefon.Vrh); };
+            telefon.App.SendStart();
+            telefon.Prikaci(telefon.App.MainPage, true);
             telefon.Pumpaj();
             return telefon;
         }
