@@ -14,7 +14,7 @@ namespace LoyaltyCard
     {
         /// <summary>
         /// Chooses the first page from stored settings: a signed-in member goes straight to
-        /// Izbornik, anyone else lands on LoginPage whatever KorisnikID holds.
+        /// Izbornik, anyone else lands on Login whatever KorisnikID holds.
         /// </summary>
         public App()
         {
