@@ -1,5 +1,4 @@
 using System;
-using DevExpress.XamarinForms.Navigation;
 using LoyaltyCard.Extensions;
 using Xamarin.Forms;
 
