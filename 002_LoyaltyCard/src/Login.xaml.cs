@@ -216,8 +216,6 @@ namespace LoyaltyCard
                                 Klase.ParametriTMP.Tip = _tip;
                                 Klase.ParametriTMP.Status = _status;
                                 Klase.ParametriTMP.Korisnik = txtkorisnik.Text;
-                                Settings.KorisnikID = _id;
-                                ((App)Application.Current).NakonPrijave();
 
                                 if (chkspasi.IsChecked == true)
                                 {
@@ -231,6 +229,8 @@ namespace LoyaltyCard
 
                                 if (Klase.ParametriTMP.Status == "1")
                                 {
+                                    Settings.KorisnikID = _id;
+                                    ((App)Application.Current).NakonPrijave();
                                     if (Klase.ParametriTMP.Tip == "1")
                                     {
                                         await Navigation.PushAsync(new Glavna());

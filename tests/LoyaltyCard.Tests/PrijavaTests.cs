@@ -62,6 +62,7 @@ namespace LoyaltyCard.Tests
             Assert.Contains("ALERT Greška!: Pogrešan korisnik ili lozinka.", ekran);
             ekran = telefon.Izvrsi("answer Ok", "type txtkorisnik ivan@example.com", "type txtlozinka lozinka3", "tap Prijavi se");
             Assert.Contains("ALERT Upozorenje!: Korisnik nije aktivan!", ekran);
+            Assert.Equal(System.DBNull.Value, Telefoni.Podatak("SELECT Token FROM Korisnici WHERE Email = 'ivan@example.com'"));
             ekran = telefon.Izvrsi("answer Ok", "type txtkorisnik marko@example.com", "type txtlozinka lozinka2", "tap Prijavi se");
             Assert.StartsWith("== Izbornik", ekran);
         }
