@@ -56,7 +56,7 @@ namespace LoyaltyCard
                 UserDialogs.Instance.ShowLoading("Prikupljam podatke.\nMolim pričekajte.");
                 // Yields briefly so the loading dialog can appear before the blocking Fill call.
                 await Task.Delay(300);
-                SqlConnection cnn = Konekcije.getSqlServer_Konektor();
+                using SqlConnection cnn = Konekcije.getSqlServer_Konektor();
                 // A connection that is already open is used as it is.
                 if (cnn.State == System.Data.ConnectionState.Closed)
                     cnn.Open();
@@ -113,7 +113,7 @@ namespace LoyaltyCard
             {
                 UserDialogs.Instance.ShowLoading("Prikupljam podatke.\nMolim pričekajte.");
                 await Task.Delay(300);
-                SqlConnection cnn = Konekcije.getSqlServer_Konektor();
+                using SqlConnection cnn = Konekcije.getSqlServer_Konektor();
                 if (cnn.State == System.Data.ConnectionState.Closed)
                     cnn.Open();
 

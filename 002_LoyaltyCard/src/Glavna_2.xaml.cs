@@ -144,7 +144,7 @@ namespace LoyaltyCard
 			{
 				UserDialogs.Instance.ShowLoading("Prikupljam podatke.\nMolim pričekajte.");
 				await Task.Delay(300);
-				SqlConnection con = Konekcije.getSqlServer_Konektor();
+				using SqlConnection con = Konekcije.getSqlServer_Konektor();
 				if (con.State == ConnectionState.Closed)
 				{
 					con.Open();
@@ -226,7 +226,7 @@ namespace LoyaltyCard
 			{
 				UserDialogs.Instance.ShowLoading("Prikupljam podatke.\nMolim pričekajte.");
 				await Task.Delay(300);
-				SqlConnection con = Konekcije.getSqlServer_Konektor();
+				using SqlConnection con = Konekcije.getSqlServer_Konektor();
 				if (con.State == ConnectionState.Closed)
 				{
 					con.Open();

@@ -136,9 +136,9 @@ namespace LoyaltyCard
                 {
                     try
                     {
-                        TcpClient tcp = new TcpClient(ParametriTMP.IpAdresa, Convert.ToInt32(ParametriTMP.Port));
+                        using TcpClient tcp = new TcpClient(ParametriTMP.IpAdresa, Convert.ToInt32(ParametriTMP.Port));
 
-                        SqlConnection con = Klase.Konekcije.getSqlServer_Konektor();
+                        using SqlConnection con = Klase.Konekcije.getSqlServer_Konektor();
                         con.Open();
 
                         SqlCommand cmd = new SqlCommand("sp_GetLogin", con);
@@ -247,7 +247,6 @@ namespace LoyaltyCard
                             }
                         }
                         tcp.Close();
-                        tcp = null;
                     }
                     catch (Exception ex)
                     {

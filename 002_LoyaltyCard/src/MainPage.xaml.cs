@@ -21,8 +21,7 @@ namespace LoyaltyCard
 
             try
             {
-                // The connection is never closed or disposed here.
-                SqlConnection konekcija = Konekcije.getSqlServer_Konektor();
+                using SqlConnection konekcija = Konekcije.getSqlServer_Konektor();
                 konekcija.Open();
 
                 string sql = "Select count(*) from TEST_TABELA";

@@ -68,7 +68,7 @@ namespace LoyaltyCard
                    UserDialogs.Instance.ShowLoading("Prikupljam podatke.\nMolim pričekajte.");
                 await   Task.Delay(300);
 
-                System.Data.SqlClient.SqlConnection konekcija = Konekcije.getSqlServer_Konektor();
+                using System.Data.SqlClient.SqlConnection konekcija = Konekcije.getSqlServer_Konektor();
                 // Opens only when closed, so a connection already open from Konekcije is reused as
                 // is.
                 if (konekcija.State == System.Data.ConnectionState.Closed)

@@ -58,9 +58,9 @@ namespace LoyaltyCard
                                     Acr.UserDialogs.UserDialogs.Instance.ShowLoading("Šaljem podatke na server.\nMolim pričekajte.");
                                     await System.Threading.Tasks.Task.Delay(300);
 
-                                    TcpClient client = new TcpClient(ParametriTMP.IpAdresa, Convert.ToInt32(ParametriTMP.Port));
+                                    using TcpClient client = new TcpClient(ParametriTMP.IpAdresa, Convert.ToInt32(ParametriTMP.Port));
 
-                                    SqlConnection conn = Konekcije.getSqlServer_Konektor();
+                                    using SqlConnection conn = Konekcije.getSqlServer_Konektor();
                                     conn.Open();
                                     SqlCommand cmd = new SqlCommand("sp_RegistracijaKorisnika", conn);
                                     cmd.CommandType = CommandType.StoredProcedure;
@@ -93,7 +93,6 @@ namespace LoyaltyCard
                                     }
 
                                     client.Close();
-                                    client = null;
 
                                 }
                                 catch (Exception x)

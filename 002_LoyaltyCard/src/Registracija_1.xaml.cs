@@ -70,7 +70,7 @@ namespace LoyaltyCard
                 UserDialogs.Instance.ShowLoading("Prikupljam podatke.\nMolim pričekajte.", MaskType.Black);
                 await Task.Delay(300);
 
-                SqlConnection sqlCon = Konekcije.getSqlServer_Konektor();
+                using SqlConnection sqlCon = Konekcije.getSqlServer_Konektor();
 
                 if (sqlCon.State == ConnectionState.Closed)
                     sqlCon.Open();

@@ -66,10 +66,10 @@ namespace LoyaltyCard
                 {
                     UserDialogs.Instance.ShowLoading("Provjeravam podatke.\nMolim pričekajte.");
                     await Task.Delay(300);
-                    var tcpClient = new TcpClient(ParametriTMP.IpAdresa, Convert.ToInt32(ParametriTMP.Port));
+                    using var tcpClient = new TcpClient(ParametriTMP.IpAdresa, Convert.ToInt32(ParametriTMP.Port));
 
 
-                    SqlConnection conn = Konekcije.getSqlServer_Konektor();
+                    using SqlConnection conn = Konekcije.getSqlServer_Konektor();
                     conn.Open();
                     DataTable dt = new DataTable();
                     SqlCommand command = new SqlCommand("sp_GetProvjeraKorisnika", conn);

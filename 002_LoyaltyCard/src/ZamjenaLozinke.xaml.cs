@@ -34,9 +34,9 @@ namespace LoyaltyCard
 
                             await Task.Delay(300);
 
-                            TcpClient tcp_client = new TcpClient(Klase.ParametriTMP.IpAdresa, Convert.ToInt32(Klase.ParametriTMP.Port));
+                            using TcpClient tcp_client = new TcpClient(Klase.ParametriTMP.IpAdresa, Convert.ToInt32(Klase.ParametriTMP.Port));
 
-                            SqlConnection conn = Klase.Konekcije.getSqlServer_Konektor();
+                            using SqlConnection conn = Klase.Konekcije.getSqlServer_Konektor();
                             conn.Open();
 
                             SqlCommand cmd = new SqlCommand("sp_SetPromjenaLozinke", conn);
@@ -57,9 +57,9 @@ namespace LoyaltyCard
                                 await DisplayAlert("Greška!", Poruka.Value.ToString(), "Ok");
                             }else
                             {
+                                UserDialogs.Instance.HideLoading();
                                 if (Poruka.Value.ToString()!="")
                                 {
-                                     UserDialogs.Instance.HideLoading();
                                      await DisplayAlert("Info...", Poruka.Value.ToString(), "Ok");
                                      Klase.ParametriTMP.BrojTmpDokumenta = "aaa";
                                      await Navigation.PopAsync();
@@ -67,7 +67,6 @@ namespace LoyaltyCard
                             }
 
                             tcp_client.Close();
-                            tcp_client = null;
                         }
                         catch (Exception ex)
                         {

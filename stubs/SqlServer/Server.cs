@@ -15,8 +15,12 @@ namespace SqlServer
     {
         readonly TcpListener slusalac;
         readonly Baza baza;
+        int otvorene;
 
         public Baza Baza => baza;
+
+        /// <summary>The connections a client holds open now, logged in or not.</summary>
+        public int OtvoreneVeze => Volatile.Read(ref otvorene);
 
         public int Port => ((IPEndPoint)slusalac.LocalEndpoint).Port;
 
@@ -40,6 +44,7 @@ namespace SqlServer
 
         void Sluzi(TcpClient klijent)
         {
+            Interlocked.Increment(ref otvorene);
             using (klijent)
             {
                 var veza = new TdsVeza(klijent.GetStream());
@@ -99,6 +104,10 @@ namespace SqlServer
                 }
                 catch (System.IO.IOException)
                 {
+                }
+                finally
+                {
+                    Interlocked.Decrement(ref otvorene);
                 }
             }
         }

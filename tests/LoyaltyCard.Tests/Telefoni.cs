@@ -50,8 +50,14 @@ namespace LoyaltyCard.Tests
         public static Telefon Pokreni(string folder = null)
         {
             Assert.NotNull(Web);
+            // What an earlier app still holds while it waits on a dialog that no one will answer.
+            System.Data.SqlClient.SqlConnection.ClearAllPools();
+            System.Threading.Thread.Sleep(100);
+            ranije = SqlServer.OtvoreneVeze;
             return Telefon.Pokreni(folder ?? NoviFolder());
         }
+
+        static int ranije;
 
         /// <summary>
         /// The admin's code for the current hour (Login.LoginAuto); 121 more opens Komitent.
@@ -92,7 +98,8 @@ namespace LoyaltyCard.Tests
         public static void Sql(string sql) => SqlServer.Baza.Tekst(sql, new System.Collections.Generic.List<global::SqlServer.Vrijednost>());
 
         /// <summary>
-        /// Runs the commands one after another and returns the last screen.
+        /// Runs the commands one after another and returns the last screen; unless a dialog waits
+        /// for an answer, the app then holds no connection to the server.
         /// </summary>
         public static string Izvrsi(this Telefon telefon, params string[] naredbe)
         {
@@ -103,7 +110,20 @@ namespace LoyaltyCard.Tests
                 Assert.False(ekran.StartsWith("!"), naredba + "\n" + ekran);
                 Assert.DoesNotContain("CRASH", ekran);
             }
+            if (!System.Text.RegularExpressions.Regex.IsMatch(ekran, "^(ALERT|SHEET|PROMPT) ", System.Text.RegularExpressions.RegexOptions.Multiline))
+                BezOtvorenihVeza();
             return ekran;
+        }
+
+        /// <summary>
+        /// Once the app is done (no dialog open), it holds no connection to the server: the pool's
+        /// idle ones are dropped and every socket the app opened must then close.
+        /// </summary>
+        public static void BezOtvorenihVeza()
+        {
+            System.Data.SqlClient.SqlConnection.ClearAllPools();
+            for (int i = 0; i < 100 && SqlServer.OtvoreneVeze > ranije; i++) System.Threading.Thread.Sleep(20);
+            Assert.True(SqlServer.OtvoreneVeze <= ranije, (SqlServer.OtvoreneVeze - ranije) + " connections left open");
         }
 
         /// <summary>

@@ -70,9 +70,9 @@ namespace LoyaltyCard.Inventura
                 // The TcpClient constructor connects immediately and throws if the host or port
                 // cannot be reached. The catch below then shows the exception text and no lookup
                 // is made.
-                var client = new TcpClient(ParametriTMP.IpAdresa, Convert.ToInt32(ParametriTMP.Port));
+                using var client = new TcpClient(ParametriTMP.IpAdresa, Convert.ToInt32(ParametriTMP.Port));
 
-                SqlConnection con = Konekcije.getSqlServer_Konektor();
+                using SqlConnection con = Konekcije.getSqlServer_Konektor();
                 con.Open();
                 DataTable dt = new DataTable();
                 SqlCommand cmd = new SqlCommand("sp_GetLokacija", con);
@@ -128,9 +128,9 @@ namespace LoyaltyCard.Inventura
         {
             try
             {
-                var client = new TcpClient(ParametriTMP.IpAdresa, Convert.ToInt32(ParametriTMP.Port));
+                using var client = new TcpClient(ParametriTMP.IpAdresa, Convert.ToInt32(ParametriTMP.Port));
 
-                SqlConnection con = Konekcije.getSqlServer_Konektor();
+                using SqlConnection con = Konekcije.getSqlServer_Konektor();
                 con.Open();
                 DataTable dt = new DataTable();
                 SqlCommand cmd = new SqlCommand("sp_GetArtikalAtributi", con);
@@ -183,7 +183,7 @@ namespace LoyaltyCard.Inventura
                 if (Convert.ToDecimal(txtkolicina.Text) >= 0)
                 {
                     string upit = null;
-                    var client = new TcpClient(ParametriTMP.IpAdresa, Convert.ToInt32(ParametriTMP.Port));
+                    using var client = new TcpClient(ParametriTMP.IpAdresa, Convert.ToInt32(ParametriTMP.Port));
 
                     // The location is required through txtLokacijaId, which only a successful
                     // lookup or a picked line fills. A typed location code with no lookup does not
@@ -202,12 +202,9 @@ namespace LoyaltyCard.Inventura
                                    ParametriTMP.TipDokumenta + "¤" +
                                    ParametriTMP.SkladisteId + "¤" + rbr;
 
-                            // Type 2 means an update of the line identified by rbr.
-                            InsertUpdate(upit, 2);
-
-                            ocististavke();
-
-                            ispravka = false;
+                            // Type 2 means an update of the line identified by rbr. The save
+                            // clears the fields and the correction only when it succeeds.
+                            await InsertUpdate(upit, 2);
                             txtLokacija.Focus();
                         }
                         else
@@ -220,7 +217,7 @@ namespace LoyaltyCard.Inventura
                             // exists in stock, not about the quantity.
                             upit = txtLokacijaId.Text + "¤" + txtSSCC.Text + "¤" + txtArtrikal.Text + "¤" +
                                    txtlot.Text + "¤" + txtrok.Text;
-                                SqlConnection con = Konekcije.getSqlServer_Konektor();
+                                using SqlConnection con = Konekcije.getSqlServer_Konektor();
                                 con.Open();
                                 SqlCommand cmd = new SqlCommand("sp_GetArtikalInventura", con);
                                 cmd.CommandType = CommandType.StoredProcedure;
@@ -264,7 +261,7 @@ namespace LoyaltyCard.Inventura
                                         // Type 1 means an insert. The input fields are not cleared
                                         // in this branch here; InsertUpdate clears them only when
                                         // the save reports success.
-                                        InsertUpdate(upit, 1);
+                                        await InsertUpdate(upit, 1);
                                         txtLokacija.Focus();
                                     }
                                     else
@@ -286,10 +283,7 @@ namespace LoyaltyCard.Inventura
                                            ParametriTMP.TipDokumenta + "¤" +
                                            ParametriTMP.SkladisteId + "¤" + ParametriTMP.BrojStavke;
 
-                                    InsertUpdate(upit, 1);
-
-                                    ocististavke();
-                                    ispravka = false;
+                                    await InsertUpdate(upit, 1);
                                     txtLokacija.Focus();
                                 }
                         }
@@ -313,7 +307,7 @@ namespace LoyaltyCard.Inventura
                 }
 
             }
-            catch (SqlException p)
+            catch (Exception p)
             {
                 await DisplayAlert("Greška!", p.ToString(), "Ok");
             }
@@ -325,15 +319,15 @@ namespace LoyaltyCard.Inventura
         /// tip 1 inserts and tip 2 updates, using the ¤-separated string built by the caller. The
         /// quantity is checked again here because this method reads txtkolicina itself.
         /// </summary>
-        private async void InsertUpdate(string upit, int tip)
+        private async System.Threading.Tasks.Task InsertUpdate(string upit, int tip)
         {
             try
             {
                 if (Convert.ToDecimal(txtkolicina.Text) >= 0)
                 {
-                    var client = new TcpClient(ParametriTMP.IpAdresa, Convert.ToInt32(ParametriTMP.Port));
+                    using var client = new TcpClient(ParametriTMP.IpAdresa, Convert.ToInt32(ParametriTMP.Port));
 
-                    SqlConnection con = Konekcije.getSqlServer_Konektor();
+                    using SqlConnection con = Konekcije.getSqlServer_Konektor();
                     con.Open();
                     SqlCommand cmd = new SqlCommand("sp_SetArtikalInventura", con);
                     cmd.CommandType = CommandType.StoredProcedure;
@@ -372,14 +366,14 @@ namespace LoyaltyCard.Inventura
                     txtkolicina.Focus();
                 }
             }
-            catch (SqlException a)
+            catch (Exception a)
             {
                 await DisplayAlert("Greška!", a.ToString(), "Ok");
             }
         }
         /// <summary>
-        /// This resets everything the save path reads: the input fields, the lot and expiry, and
-        /// the selection flag. It also clears the search term and result list, so a line edited on
+        /// This resets everything the save path reads: the input fields, the lot and expiry, the
+        /// correction and the selection flag. It also clears the search term and result list, so a line edited on
         /// the input tab no longer shows as picked on the Stavke tab.
         /// </summary>
         private void ocististavke()
@@ -391,6 +385,7 @@ namespace LoyaltyCard.Inventura
             txtnazivartikla.Text = "";
             txtlot.Text = "";
             txtrok.Text = "";
+            ispravka = false;
             selektovan = false;
             // The quantity goes back to "0", not empty, so the parse in btnprihvati_Clicked still
             // succeeds.
@@ -415,11 +410,10 @@ namespace LoyaltyCard.Inventura
                     txtSSCC.Text = scc;
                     txtArtrikal.Text = art;
                     txtnazivartikla.Text = nazart;
-                    // The stored quantity is shown rounded to a whole number, so 12.6 appears as
-                    // 13. If that value is accepted unchanged, the rounded number is what gets
-                    // saved.
+                    // The stored quantity is shown with its decimals, without trailing zeros, so
+                    // 12.600 appears as 12.6 and is saved unchanged if accepted.
                     double g = Convert.ToDouble(kol);
-                    string tacna = String.Format("{0:0}", g);
+                    string tacna = String.Format("{0}", g);
                     txtkolicina.Text = tacna;
                     txtlot.Text = lot;
                     // rok holds the yyyy-MM-dd text built at selection time, the same layout as
@@ -449,7 +443,7 @@ namespace LoyaltyCard.Inventura
             {
                 try
                 {
-                    var client = new TcpClient(ParametriTMP.IpAdresa, Convert.ToInt32(ParametriTMP.Port));
+                    using var client = new TcpClient(ParametriTMP.IpAdresa, Convert.ToInt32(ParametriTMP.Port));
 
 
                     if (rblokacija.IsChecked)
@@ -487,7 +481,7 @@ namespace LoyaltyCard.Inventura
         {
             try
             {
-                var client = new TcpClient(ParametriTMP.IpAdresa, Convert.ToInt32(ParametriTMP.Port));
+                using var client = new TcpClient(ParametriTMP.IpAdresa, Convert.ToInt32(ParametriTMP.Port));
 
 
                 if (tipizv == 1)
@@ -501,7 +495,7 @@ namespace LoyaltyCard.Inventura
                     else
                         tip = 2;
 
-                    SqlConnection con2 = Konekcije.getSqlServer_Konektor();
+                    using SqlConnection con2 = Konekcije.getSqlServer_Konektor();
                     con2.Open();
                     DataTable dt2 = new DataTable();
                     SqlCommand cmd2 = new SqlCommand("sp_GetLokacija", con2);
@@ -521,7 +515,7 @@ namespace LoyaltyCard.Inventura
                             lokacijaID = Convert.ToInt32(row2[0]);
                         }
 
-                        SqlConnection con = Konekcije.getSqlServer_Konektor();
+                        using SqlConnection con = Konekcije.getSqlServer_Konektor();
                         con.Open();
                         DataTable dt = new DataTable();
                         SqlCommand cmd = new SqlCommand("sp_InventuraStavkeProvjera", con);
@@ -571,7 +565,7 @@ namespace LoyaltyCard.Inventura
                 }
                 else if (tipizv == 2)
                 {
-                    SqlConnection con = Konekcije.getSqlServer_Konektor();
+                    using SqlConnection con = Konekcije.getSqlServer_Konektor();
                     con.Open();
                     DataTable dt = new DataTable();
                     SqlCommand cmd = new SqlCommand("sp_InventuraStavkeProvjera", con);
@@ -612,7 +606,7 @@ namespace LoyaltyCard.Inventura
                 }
                 else if (tipizv == 3)
                 {
-                    SqlConnection con = Konekcije.getSqlServer_Konektor();
+                    using SqlConnection con = Konekcije.getSqlServer_Konektor();
                     con.Open();
                     DataTable dt = new DataTable();
                     SqlCommand cmd = new SqlCommand("sp_InventuraStavkeProvjera", con);
@@ -670,7 +664,12 @@ namespace LoyaltyCard.Inventura
             {
                 // Only the first selected item is read, which fits SelectionMode Single. Picking a
                 // line just stores its values; nothing changes on the input tab until Ispravi is
-                // pressed.
+                // pressed. A cleared selection leaves no line picked.
+                if (e.CurrentSelection.Count == 0)
+                {
+                    selektovan = false;
+                    return;
+                }
                 if (e.CurrentSelection[0] is InventuraStavkeProvjera stavka)
                 {
                     rbr = stavka.Rbr;

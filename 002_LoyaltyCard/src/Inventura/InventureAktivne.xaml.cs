@@ -58,9 +58,12 @@ namespace LoyaltyCard.Inventura
         {
             try
             {
-                // Throws when the selection is cleared, because CurrentSelection is then empty;
-                // the catch rethrows it out of an async void handler. BrDok, TipDok and selektovan
-                // keep the previous pick.
+                // A cleared selection leaves no document picked.
+                if (e.CurrentSelection.Count == 0)
+                {
+                    selektovan = false;
+                    return;
+                }
                 InventureModel x = e.CurrentSelection[0] as InventureModel;
                 if (x != null)
                 {

@@ -34,7 +34,7 @@ namespace LoyaltyCard.Inventura
             List<InventureModel> lstInventure;
             try
             {
-                SqlConnection cn = Konekcije.getSqlServer_Konektor();
+                using SqlConnection cn = Konekcije.getSqlServer_Konektor();
                 // Opened only when closed, so a connection already open from the shared connector
                 // is reused as is.
                 if (cn.State == ConnectionState.Closed) cn.Open();

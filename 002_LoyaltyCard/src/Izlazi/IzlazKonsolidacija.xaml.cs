@@ -36,8 +36,8 @@ namespace LoyaltyCard.Izlazi
                     // Opening this socket throws when the configured address and port cannot be
                     // reached, so the stored procedure is never called and the catch shows the
                     // exception.
-                    TcpClient client = new TcpClient(ParametriTMP.IpAdresa, Convert.ToInt32(ParametriTMP.Port));
-                    SqlConnection veza = Konekcije.getSqlServer_Konektor();
+                    using TcpClient client = new TcpClient(ParametriTMP.IpAdresa, Convert.ToInt32(ParametriTMP.Port));
+                    using SqlConnection veza = Konekcije.getSqlServer_Konektor();
                     veza.Open();
                     SqlCommand komanda = new SqlCommand("sp_AND_IzlazKonsolidacija", veza);
                     komanda.CommandType = System.Data.CommandType.StoredProcedure;
@@ -65,7 +65,6 @@ namespace LoyaltyCard.Izlazi
                         await Application.Current.MainPage.Navigation.PopAsync();
                     }
                     client.Close();
-                    client = null;
                 }
             }
             catch (System.Exception err)

@@ -38,6 +38,8 @@ namespace LoyaltyCard.Izlazi
             var p = await IzlaziHelper.GetKontrolaZaglavlje(txtpodatak.Text);
 
             izvids.ItemsSource = p;
+            // A new search shows other documents, so a row must be picked again.
+            selektovan = false;
             
             // Refocusing selects the whole text (see the Focused handler), so the next scan
             // overwrites the old code instead of appending to it.
@@ -64,7 +66,12 @@ namespace LoyaltyCard.Izlazi
             try
             {
                 // Replacing ItemsSource can clear the selection and raise this event with an empty
-                // CurrentSelection. Indexing it then throws and lands in the alert.
+                // CurrentSelection; then nothing stays picked.
+                if (e.CurrentSelection.Count == 0)
+                {
+                    selektovan = false;
+                    return;
+                }
                 var data = e.CurrentSelection[0] as IzlazKontrolaModel;
                 BrojDokumenta = data.BrojDokumenta;
                 BrojPodDokumenta = data.BrojPodDokumenta;

@@ -43,8 +43,8 @@ namespace LoyaltyCard.Izlazi
             {
                 // The TcpClient constructor connects at once. An unreachable server throws here,
                 // before any SQL runs, and the catch shows the alert.
-                TcpClient tcpClient = new TcpClient(ParametriTMP.IpAdresa, Convert.ToInt32(ParametriTMP.Port));
-                SqlConnection sqlKonekcija = Konekcije.getSqlServer_Konektor();
+                using TcpClient tcpClient = new TcpClient(ParametriTMP.IpAdresa, Convert.ToInt32(ParametriTMP.Port));
+                using SqlConnection sqlKonekcija = Konekcije.getSqlServer_Konektor();
                 sqlKonekcija.Open();
                 DataTable dt = new DataTable();
                 SqlCommand comd = new SqlCommand("sp_AND_IzlazStatistika", sqlKonekcija);
@@ -114,8 +114,8 @@ namespace LoyaltyCard.Izlazi
                 {
                     // The server connection is made only after the user confirms, so declining
                     // touches nothing.
-                    TcpClient tcpClient = new TcpClient(ParametriTMP.IpAdresa, Convert.ToInt32(ParametriTMP.Port));
-                    SqlConnection sqlKonekcija = Konekcije.getSqlServer_Konektor();
+                    using TcpClient tcpClient = new TcpClient(ParametriTMP.IpAdresa, Convert.ToInt32(ParametriTMP.Port));
+                    using SqlConnection sqlKonekcija = Konekcije.getSqlServer_Konektor();
                     sqlKonekcija.Open();
                     SqlCommand komanda = new SqlCommand("sp_AND_Clo_IzlazZaglavlje", sqlKonekcija);
                     komanda.CommandType = CommandType.StoredProcedure;
@@ -195,8 +195,8 @@ namespace LoyaltyCard.Izlazi
                 {
                     tip = 2;
                 }
-                TcpClient tcpClient = new TcpClient(ParametriTMP.IpAdresa, Convert.ToInt32(ParametriTMP.Port));
-                SqlConnection sqlKonekcija = Konekcije.getSqlServer_Konektor();
+                using TcpClient tcpClient = new TcpClient(ParametriTMP.IpAdresa, Convert.ToInt32(ParametriTMP.Port));
+                using SqlConnection sqlKonekcija = Konekcije.getSqlServer_Konektor();
                 sqlKonekcija.Open();
                 DataTable dt = new DataTable();
                 SqlCommand comd = new SqlCommand("sp_AND_GetUlaznoIzlaznaLokacija", sqlKonekcija);

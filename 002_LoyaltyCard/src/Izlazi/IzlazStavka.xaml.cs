@@ -54,7 +54,7 @@ namespace LoyaltyCard.Izlazi
                         // The TcpClient constructor connects right away and throws if the server
                         // address or port cannot be reached. That happens before any SQL runs, so
                         // the connection check always comes first.
-                        TcpClient client = new TcpClient(ParametriTMP.IpAdresa, Convert.ToInt32(ParametriTMP.Port));
+                        using TcpClient client = new TcpClient(ParametriTMP.IpAdresa, Convert.ToInt32(ParametriTMP.Port));
 
                         using (SqlConnection sqlconn = Konekcije.getSqlServer_Konektor())
                         {
@@ -102,7 +102,6 @@ namespace LoyaltyCard.Izlazi
                             client.Close();
                         }
                         txtkolicina.Focus();
-                        client = null;
                     }
                     catch (Exception er)
                     {
@@ -179,7 +178,7 @@ namespace LoyaltyCard.Izlazi
             {
                 if (brojdokumenta == "0")
                 {
-                    TcpClient client = new TcpClient(ParametriTMP.IpAdresa, Convert.ToInt32(ParametriTMP.Port));
+                    using TcpClient client = new TcpClient(ParametriTMP.IpAdresa, Convert.ToInt32(ParametriTMP.Port));
                     try
                     {
                         using (SqlConnection sqlconn = Konekcije.getSqlServer_Konektor())
@@ -230,13 +229,12 @@ namespace LoyaltyCard.Izlazi
                     {
                        await  DisplayAlert("Greška!", er.ToString(), "Ok");
                     }
-                    client = null;
                 }
                 else
                 {
                     if (tip == "P")
                     {
-                        TcpClient client = new TcpClient(ParametriTMP.IpAdresa, Convert.ToInt32(ParametriTMP.Port));
+                        using TcpClient client = new TcpClient(ParametriTMP.IpAdresa, Convert.ToInt32(ParametriTMP.Port));
                         using (SqlConnection sqlconn = Konekcije.getSqlServer_Konektor())
                         {
                             sqlconn.Open();
@@ -261,9 +259,8 @@ namespace LoyaltyCard.Izlazi
                                     txtkolicinanar.Text = "Nar.:" + Convert.ToString(dr["kolnar"]);
                                     lblsscc.Text = Convert.ToString(dr["sscc"]);
                                     lbllokacijatrazena.Text = Convert.ToString(dr["lokacija_a"]);
-                                    // The title is not set on this path. Whatever title is already
-                                    // shown is the line number that skip and save will use.
                                     lbllokacijatrazenaId.Text = Convert.ToString(dr["lokacijaid"]);
+                                    frmstavka.Title = "RBR: " + Convert.ToString(dr["rbr"]);
                                 }
 
                             }
@@ -299,7 +296,7 @@ namespace LoyaltyCard.Izlazi
                     idLokacija =2;
                 }
 
-                TcpClient client = new TcpClient(ParametriTMP.IpAdresa, Convert.ToInt32(ParametriTMP.Port));
+                using TcpClient client = new TcpClient(ParametriTMP.IpAdresa, Convert.ToInt32(ParametriTMP.Port));
 
 
                     using (SqlConnection sqlconn = Konekcije.getSqlServer_Konektor())
@@ -373,7 +370,7 @@ namespace LoyaltyCard.Izlazi
                 // The raw scan is kept here, because txtsifra is overwritten below with the
                 // resolved article id.
                 uneseniartikal = txtsifra.Text;
-                TcpClient client = new TcpClient(ParametriTMP.IpAdresa, Convert.ToInt32(ParametriTMP.Port));
+                using TcpClient client = new TcpClient(ParametriTMP.IpAdresa, Convert.ToInt32(ParametriTMP.Port));
 
                 using (SqlConnection sqlconn = Konekcije.getSqlServer_Konektor())
                 {
@@ -411,7 +408,6 @@ namespace LoyaltyCard.Izlazi
 
                 }
                 client.Close();
-                client = null;
 
 
             }
@@ -464,7 +460,7 @@ namespace LoyaltyCard.Izlazi
             {
                 if (await DisplayAlert("Pitanje?", "Želite li preskočiti stavku sa rednim brojem: " + frmstavka.Title.Replace("RBR: ", string.Empty) + " ?", "Da", "Ne"))
                 {
-                    TcpClient client = new TcpClient(ParametriTMP.IpAdresa, Convert.ToInt32(ParametriTMP.Port));
+                    using TcpClient client = new TcpClient(ParametriTMP.IpAdresa, Convert.ToInt32(ParametriTMP.Port));
 
                     using (SqlConnection sqlconn = Konekcije.getSqlServer_Konektor())
                     {
@@ -475,7 +471,7 @@ namespace LoyaltyCard.Izlazi
                         cmd.Parameters.Add("@BrojDokumenta", System.Data.SqlDbType.NVarChar, 150).Value = ParametriTMP.BrojTmpDokumenta;
                         cmd.Parameters.Add("@BrojPodDokumenta", System.Data.SqlDbType.NVarChar, 150).Value = ParametriTMP.BrojPodNarudzbe;
                         // This throws a FormatException if the title does not end in a number
-                        // after "RBR: ".
+                        // after "RBR: "; the catch below shows it.
                         cmd.Parameters.Add("@RedniBrojStavke", System.Data.SqlDbType.Int).Value = Convert.ToInt32(frmstavka.Title.ToString().Replace("RBR: ", string.Empty));
                         var Poruka = cmd.Parameters.Add("@Poruka", System.Data.SqlDbType.NVarChar, 255);
                         Poruka.Direction = ParameterDirection.Output;
@@ -503,13 +499,12 @@ namespace LoyaltyCard.Izlazi
                             txtlokacija.Focus();
                         }
                         client.Close();
-                        client = null;
                     }
 
 
                 }
             }
-            catch (SqlException er)
+            catch (Exception er)
             {
                 await DisplayAlert("Greška!", er.ToString(), "Ok");
             }
@@ -536,15 +531,14 @@ namespace LoyaltyCard.Izlazi
             try
             {
                 // Both sides are converted with the current culture. A value the culture cannot
-                // parse throws a FormatException, which the SqlException handler below does not
-                // catch.
+                // parse throws a FormatException, which the handler below shows.
                 if (Convert.ToDecimal(txtkolicina.Text) != Convert.ToDecimal(txtkolicinanar.Text.Replace("Nar.:", string.Empty)))
                 {
                     if (await DisplayAlert("Pitanje?", "Količina koju ste unijeli se razlikuje od naručene količine.\nŽelite li nastaviti ?", "Da", "Ne"))
                     {
                         if (txtsifra.Text == lblsifart.Text)
                         {
-                            TcpClient client = new TcpClient(ParametriTMP.IpAdresa, Convert.ToInt32(ParametriTMP.Port));
+                            using TcpClient client = new TcpClient(ParametriTMP.IpAdresa, Convert.ToInt32(ParametriTMP.Port));
 
                             using (SqlConnection sqlconn = Konekcije.getSqlServer_Konektor())
                             {
@@ -617,7 +611,6 @@ namespace LoyaltyCard.Izlazi
                                     }
                                 }
                                 client.Close();
-                                client = null;
                             }
                         }
                         else
@@ -638,7 +631,7 @@ namespace LoyaltyCard.Izlazi
                     // equals the ordered amount, so no confirmation is asked.
                     if (txtsifra.Text == lblsifart.Text)
                     {
-                        TcpClient client = new TcpClient(ParametriTMP.IpAdresa, Convert.ToInt32(ParametriTMP.Port));
+                        using TcpClient client = new TcpClient(ParametriTMP.IpAdresa, Convert.ToInt32(ParametriTMP.Port));
 
                         using (SqlConnection sqlconn = Konekcije.getSqlServer_Konektor())
                         {
@@ -699,7 +692,6 @@ namespace LoyaltyCard.Izlazi
                                 }
                             }
                             client.Close();
-                            client = null;
                         }
                     }
                     else
@@ -714,7 +706,7 @@ namespace LoyaltyCard.Izlazi
 
 
             }
-            catch (SqlException er)
+            catch (Exception er)
             {
                 await DisplayAlert("Greška!", er.ToString(), "Ok");
             }

@@ -70,9 +70,9 @@ namespace LoyaltyCard.Izlazi
                
                     // The TcpClient constructor connects to IpAdresa:Port and throws if the host
                     // cannot be reached, so a failed connection skips the query and goes to the
-                    // alert. The socket is only closed on success.
-                    TcpClient competitionClient = new TcpClient(ParametriTMP.IpAdresa, Convert.ToInt32(ParametriTMP.Port));
-                    SqlConnection sqlConn = Konekcije.getSqlServer_Konektor();
+                    // alert. The socket and the connection close when the method ends.
+                    using TcpClient competitionClient = new TcpClient(ParametriTMP.IpAdresa, Convert.ToInt32(ParametriTMP.Port));
+                    using SqlConnection sqlConn = Konekcije.getSqlServer_Konektor();
                     sqlConn.Open();
                     DataTable tablica = new DataTable();
                     // The procedure is expected to return one row with Ukupno, Komisionirano,
@@ -210,9 +210,10 @@ namespace LoyaltyCard.Izlazi
             var brojpaketa = ParametriTMP.BrojPaketa.ToString()==null? "0" : ParametriTMP.BrojPaketa.ToString();
                 string zaprikaz = brojpaketa;
                 var result = await DisplayPromptAsync("Unesite Broj paketa", "Broj paketa za dokument:", "OK", "Cancel", placeholder: null, maxLength: -1, keyboard: Keyboard.Numeric, initialValue: zaprikaz);
-                // Convert.ToInt32 turns a null result (Cancel) into 0, and non-numeric input
-                // throws and is ignored, so the package count is left unchanged in that case.
-                ParametriTMP.BrojPaketa = Convert.ToInt32(result);
+                // Cancel (a null result) and non-numeric input, which throws and is ignored,
+                // leave the package count unchanged.
+                if (result != null)
+                    ParametriTMP.BrojPaketa = Convert.ToInt32(result);
             }
             catch (Exception ex)
             {

@@ -125,8 +125,7 @@ namespace LoyaltyCard.Izlazi
                 if (selektovan == true)
                 {
                     // Only items already processed can be corrected. Obradjeno is the value copied
-                    // from the last selected row. Filtering does not reset selektovan, so an
-                    // earlier selection stays valid even after it has left the list.
+                    // from the last selected row.
                     if(Obradjeno != "0")
                         await Navigation.PushAsync(new IzlazStavka("0", "Ispravi", SifArt));
                     else
@@ -147,8 +146,12 @@ namespace LoyaltyCard.Izlazi
             try
             {
                 // SelectionChanged also fires when the selection is cleared or when ItemsSource is
-                // replaced. Then CurrentSelection is empty, indexing it throws, and the catch
-                // shows the error text.
+                // replaced. Then CurrentSelection is empty and nothing stays picked.
+                if (e.CurrentSelection.Count == 0)
+                {
+                    selektovan = false;
+                    return;
+                }
                 var aa = e.CurrentSelection[0] as IzlazStavkeModel;
                 Rb = aa.Rb;
                 Obradjeno = aa.Obradjeno;

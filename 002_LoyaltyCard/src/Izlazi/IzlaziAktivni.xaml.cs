@@ -58,7 +58,7 @@ namespace LoyaltyCard.Izlazi
         {
             try
             {
-                SqlConnection konekcija = Konekcije.getSqlServer_Konektor();
+                using SqlConnection konekcija = Konekcije.getSqlServer_Konektor();
 
                 if (konekcija.State == System.Data.ConnectionState.Closed)
                     konekcija.Open();
@@ -101,9 +101,9 @@ namespace LoyaltyCard.Izlazi
                     aa.ItemsSource = await IzlaziHelper.GetAktivni();
                 }
             }
-            catch (Exception )
+            catch (Exception ex)
             {
-
+                await DisplayAlert("Greška!", ex.ToString(), "Ok");
             }
         }
 
@@ -128,9 +128,9 @@ namespace LoyaltyCard.Izlazi
                     // The TCP connection is opened only as a reachability check of the configured
                     // address and port; if it fails, the catch shows the error and the stored
                     // procedure never runs.
-                    TcpClient client = new TcpClient(ParametriTMP.IpAdresa, Convert.ToInt32(ParametriTMP.Port));
+                    using TcpClient client = new TcpClient(ParametriTMP.IpAdresa, Convert.ToInt32(ParametriTMP.Port));
 
-                    SqlConnection konekcija = Konekcije.getSqlServer_Konektor();
+                    using SqlConnection konekcija = Konekcije.getSqlServer_Konektor();
                     konekcija.Open();
                     SqlCommand cmdd = new SqlCommand("sp_AND_Add_IzlazZaglavlje", konekcija);
                     cmdd.CommandType = CommandType.StoredProcedure;
@@ -161,7 +161,6 @@ namespace LoyaltyCard.Izlazi
                         }
                     }
                     client.Close();
-                    client = null;
                 }
                 catch (Exception oo)
                 {

@@ -25,7 +25,7 @@ namespace LoyaltyCard.Izlazi
             {
                 // The shared connection is opened only when it is Closed. It is reused as it is in
                 // any other state.
-                SqlConnection con = Konekcije.getSqlServer_Konektor();
+                using SqlConnection con = Konekcije.getSqlServer_Konektor();
                 if (con.State == ConnectionState.Closed)
                     con.Open();
                 SqlCommand cmd =
@@ -77,7 +77,7 @@ namespace LoyaltyCard.Izlazi
         {
             try
             {
-                SqlConnection con = Konekcije.getSqlServer_Konektor();
+                using SqlConnection con = Konekcije.getSqlServer_Konektor();
                 if (con.State == ConnectionState.Closed)
                     con.Open();
                 SqlCommand cmd =
@@ -123,7 +123,7 @@ namespace LoyaltyCard.Izlazi
         {
             try
             {
-                SqlConnection con = Konekcije.getSqlServer_Konektor();
+                using SqlConnection con = Konekcije.getSqlServer_Konektor();
                 if (con.State == ConnectionState.Closed)
                     con.Open();
                 SqlCommand cmd =
@@ -174,7 +174,7 @@ namespace LoyaltyCard.Izlazi
         {
             try
             {
-                SqlConnection con = Konekcije.getSqlServer_Konektor();
+                using SqlConnection con = Konekcije.getSqlServer_Konektor();
                 if (con.State == ConnectionState.Closed)
                     con.Open();
                 SqlCommand cmd =
@@ -224,7 +224,7 @@ namespace LoyaltyCard.Izlazi
         {
             try
             {
-                SqlConnection con = Konekcije.getSqlServer_Konektor();
+                using SqlConnection con = Konekcije.getSqlServer_Konektor();
                 if (con.State == ConnectionState.Closed)
                     con.Open();
                 SqlCommand cmd =
@@ -271,7 +271,7 @@ namespace LoyaltyCard.Izlazi
         {
             try
             {
-                SqlConnection con = Konekcije.getSqlServer_Konektor();
+                using SqlConnection con = Konekcije.getSqlServer_Konektor();
                 if (con.State == ConnectionState.Closed)
                     con.Open();
                 SqlCommand cmd =
@@ -320,7 +320,7 @@ namespace LoyaltyCard.Izlazi
         {
             try
             {
-                SqlConnection con = Konekcije.getSqlServer_Konektor();
+                using SqlConnection con = Konekcije.getSqlServer_Konektor();
                 if (con.State == ConnectionState.Closed)
                     con.Open();
                 SqlCommand cmd =

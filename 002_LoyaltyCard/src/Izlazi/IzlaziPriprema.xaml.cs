@@ -36,9 +36,9 @@ namespace LoyaltyCard.Izlazi
             // run on the main thread.
             Device.BeginInvokeOnMainThread(() =>
             {
-                scv.IsScanning = true;
+                scv.IsScanning = false;
                 txtscan.Text = result.Text;
-                scv.IsScanning = true;
+                scv.IsScanning = false;
                 gvscan.IsVisible = false;
                 getArtikal(result.Text);
             });
@@ -73,9 +73,9 @@ namespace LoyaltyCard.Izlazi
                 // The TCP connection is opened before any query runs, so if that endpoint is
                 // unreachable the constructor throws, the lookup is skipped and the exception text
                 // is shown in the alert.
-                var tcpClient = new TcpClient(Klase.ParametriTMP.IpAdresa, Convert.ToInt32(Klase.ParametriTMP.Port));
+                using var tcpClient = new TcpClient(Klase.ParametriTMP.IpAdresa, Convert.ToInt32(Klase.ParametriTMP.Port));
 
-                SqlConnection connection = Klase.Konekcije.getSqlServer_Konektor();
+                using SqlConnection connection = Klase.Konekcije.getSqlServer_Konektor();
                 connection.Open();
                 DataTable dt = new DataTable();
 
@@ -105,7 +105,6 @@ namespace LoyaltyCard.Izlazi
 
 
                 tcpClient.Close();
-                tcpClient = null;
 
             }
             catch (Exception ex)

@@ -36,9 +36,9 @@ namespace LoyaltyCard.Izlazi
             {
                 // The constructor connects at once, so an unreachable host or a non-numeric port
                 // throws here before any SQL runs.
-                TcpClient tcpClient = new TcpClient(ParametriTMP.IpAdresa, Convert.ToInt32(ParametriTMP.Port));
+                using TcpClient tcpClient = new TcpClient(ParametriTMP.IpAdresa, Convert.ToInt32(ParametriTMP.Port));
 
-                SqlConnection myConnection = Konekcije.getSqlServer_Konektor();
+                using SqlConnection myConnection = Konekcije.getSqlServer_Konektor();
                 myConnection.Open();
                 DataTable dt = new DataTable();
                 SqlCommand command = new SqlCommand("sp_ProvjeraLokacijeSSCCArrtikal", myConnection);

@@ -71,7 +71,7 @@ ref String parametar, ref String odgovor)
         {
             try
             {
-                SqlConnection konekcija1 = konekcija;
+                using SqlConnection konekcija1 = konekcija;
                 SqlCommand cmd = new SqlCommand();
                 cmd.CommandText = procedura;
                 cmd.Parameters.AddWithValue(P1_l, P1_v);

@@ -55,9 +55,9 @@ namespace LoyaltyCard.Narudzbe
                     // The TcpClient constructor connects to the configured address and port before
                     // the database is touched, so an unreachable host throws here and the stored
                     // procedure never runs; the catch block shows the exception text.
-                    TcpClient tcpClient = new TcpClient(ParametriTMP.IpAdresa, Convert.ToInt32(ParametriTMP.Port));
+                    using TcpClient tcpClient = new TcpClient(ParametriTMP.IpAdresa, Convert.ToInt32(ParametriTMP.Port));
 
-                    SqlConnection con = Konekcije.getSqlServer_Konektor();
+                    using SqlConnection con = Konekcije.getSqlServer_Konektor();
                     con.Open();
                     SqlCommand cmd = new SqlCommand("sp_AND_Add_NarudzbaZaglavlje", con);
                     cmd.CommandType = CommandType.StoredProcedure;
@@ -94,7 +94,6 @@ namespace LoyaltyCard.Narudzbe
                         }
                     }
                     tcpClient.Close();
-                    tcpClient = null;
                 }
                 catch (Exception ex)
                 {

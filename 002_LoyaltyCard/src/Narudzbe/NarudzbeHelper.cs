@@ -13,7 +13,7 @@ namespace LoyaltyCard.Narudzbe
         {
             try
             {
-                var con = Konekcije.getSqlServer_Konektor();
+                using var con = Konekcije.getSqlServer_Konektor();
 
                 // The connection is opened only when it is closed, so a connection handed back in
                 // another state is used as it is.
@@ -67,7 +67,7 @@ namespace LoyaltyCard.Narudzbe
         {
             try
             {
-                var con = Konekcije.getSqlServer_Konektor();
+                using var con = Konekcije.getSqlServer_Konektor();
 
                 if (con.State == ConnectionState.Closed) con.Open();
 

@@ -96,8 +96,8 @@ namespace LoyaltyCard.Narudzbe
                 bool result = await DisplayAlert("Pitanje !", "Želite li zaključiti dokument ?", "Da", "Ne");
                 if (result)
                 {
-                    TcpClient tcp = new TcpClient(ParametriTMP.IpAdresa, Convert.ToInt32(ParametriTMP.Port));
-                    SqlConnection konekcija = LoyaltyCard.Klase.Konekcije.getSqlServer_Konektor();
+                    using TcpClient tcp = new TcpClient(ParametriTMP.IpAdresa, Convert.ToInt32(ParametriTMP.Port));
+                    using SqlConnection konekcija = LoyaltyCard.Klase.Konekcije.getSqlServer_Konektor();
                     konekcija.Open();
 
                     SqlCommand com = new SqlCommand("sp_AND_Clo_NarudzbeZaglavlje", konekcija);
@@ -129,7 +129,6 @@ namespace LoyaltyCard.Narudzbe
                         }
                     }
                     tcp.Close();
-                    tcp = null;
                 }
             }
             catch (Exception ex)
@@ -151,8 +150,8 @@ namespace LoyaltyCard.Narudzbe
                 // The TcpClient constructor connects to ParametriTMP.IpAdresa and Port before any
                 // SQL is run. If the host cannot be reached, it throws, and the catch shows the
                 // error instead of attempting the query.
-                TcpClient tcp = new TcpClient(ParametriTMP.IpAdresa, Convert.ToInt32(ParametriTMP.Port));
-                SqlConnection konekcija = LoyaltyCard.Klase.Konekcije.getSqlServer_Konektor();
+                using TcpClient tcp = new TcpClient(ParametriTMP.IpAdresa, Convert.ToInt32(ParametriTMP.Port));
+                using SqlConnection konekcija = LoyaltyCard.Klase.Konekcije.getSqlServer_Konektor();
                 konekcija.Open();
                 DataTable dt = new DataTable();
                 SqlCommand com = new SqlCommand("sp_GetArtikalAtributi", konekcija);
@@ -180,7 +179,6 @@ namespace LoyaltyCard.Narudzbe
                 }
         
                 tcp.Close();
-                tcp = null;
 
             }
             catch (Exception ex)
@@ -220,8 +218,8 @@ namespace LoyaltyCard.Narudzbe
             {
                 try
                 {
-                    TcpClient tcp = new TcpClient(ParametriTMP.IpAdresa, Convert.ToInt32(ParametriTMP.Port));
-                    SqlConnection konekcija = LoyaltyCard.Klase.Konekcije.getSqlServer_Konektor();
+                    using TcpClient tcp = new TcpClient(ParametriTMP.IpAdresa, Convert.ToInt32(ParametriTMP.Port));
+                    using SqlConnection konekcija = LoyaltyCard.Klase.Konekcije.getSqlServer_Konektor();
                     konekcija.Open();
                     SqlCommand com = new SqlCommand("sp_AND_Add_NarudzbeStavka", konekcija);
                     com.CommandType = CommandType.StoredProcedure;
@@ -259,7 +257,6 @@ namespace LoyaltyCard.Narudzbe
                         }
                     }
                     tcp.Close();
-                    tcp = null;
                 }
                 catch (Exception ex)
                 {
@@ -355,8 +352,8 @@ namespace LoyaltyCard.Narudzbe
                 bool result = await DisplayAlert("Pitanje !", "Želite li pauzirati dokument ?", "Da", "Ne");
                 if (result)
                 {
-                    TcpClient tcp = new TcpClient(ParametriTMP.IpAdresa, Convert.ToInt32(ParametriTMP.Port));
-                    SqlConnection konekcija = LoyaltyCard.Klase.Konekcije.getSqlServer_Konektor();
+                    using TcpClient tcp = new TcpClient(ParametriTMP.IpAdresa, Convert.ToInt32(ParametriTMP.Port));
+                    using SqlConnection konekcija = LoyaltyCard.Klase.Konekcije.getSqlServer_Konektor();
                     konekcija.Open();
 
                     SqlCommand com = new SqlCommand("sp_AND_Clo_NarudzbeZaglavlje", konekcija);
@@ -386,7 +383,6 @@ namespace LoyaltyCard.Narudzbe
                         }
                     }
                     tcp.Close();
-                    tcp = null;
                 }
             }
             catch (Exception ex)

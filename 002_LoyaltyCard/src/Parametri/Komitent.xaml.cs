@@ -61,14 +61,16 @@ namespace LoyaltyCard.Parametri
                 txtkomitent.Focus();
                 return;
             }
-            // Azuriraj is async void, so it is not awaited: the success alert and PopAsync run
-            // without waiting for the save, and the alert shows even when DodajKomitenta throws.
-            Azuriraj();
-            await DisplayAlert("Info", "Komitent je uspješno spašen !", "Zatvori");
-            await Navigation.PopAsync();
+            // The success alert and PopAsync run only once the save has succeeded; a failed save
+            // shows its error and keeps the page open.
+            if (await Azuriraj())
+            {
+                await DisplayAlert("Info", "Komitent je uspješno spašen !", "Zatvori");
+                await Navigation.PopAsync();
+            }
         }
         //************************************************
-        private async void Azuriraj()
+        private async System.Threading.Tasks.Task<bool> Azuriraj()
         {
             try
             {
@@ -79,10 +81,12 @@ namespace LoyaltyCard.Parametri
                 // Shared settings are updated only after the local insert completes without an
                 // exception.
                 podesiparametre();
+                return true;
             }
             catch (Exception ex)
             {
                 await DisplayAlert("Greška", ex.Message.ToString(), "Zatvori");
+                return false;
             }
         }
         //*************************************************

@@ -64,11 +64,13 @@ namespace LoyaltyCard.Parametri
 			}
 			else
 			{
-				// Azuriraj is async void and is not awaited, so the success alert and PopAsync run
-				// even if the save fails or has not finished.
-				Azuriraj();
-				await DisplayAlert("Info", "Parametri su uspješno spašeni !", "Zatvori");
-				await Navigation.PopAsync();
+				// The success alert and PopAsync run only once the save has succeeded; a failed
+				// save shows its error and keeps the page open.
+				if (await Azuriraj())
+				{
+					await DisplayAlert("Info", "Parametri su uspješno spašeni !", "Zatvori");
+					await Navigation.PopAsync();
+				}
 			}
 		}
 		private void podesiparametre()
@@ -88,7 +90,7 @@ namespace LoyaltyCard.Parametri
 			}
 		}
 
-		private async void Azuriraj()
+		private async System.Threading.Tasks.Task<bool> Azuriraj()
 		{
 			try
 			{
@@ -104,10 +106,12 @@ namespace LoyaltyCard.Parametri
 					Password = txtbazapwd.Text
 				});
 				podesiparametre();
+				return true;
 			}
 			catch (Exception bb)
 			{
 				await DisplayAlert("Greška", bb.Message.ToString(), "Zatvori");
+				return false;
 			}
 
 		}

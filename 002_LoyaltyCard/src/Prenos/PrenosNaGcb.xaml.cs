@@ -55,13 +55,18 @@ namespace LoyaltyCard.Prenos
             }
             catch (Exception ex)
             {
+                Acr.UserDialogs.UserDialogs.Instance.HideLoading();
                 await DisplayAlert("Greška!", ex.ToString(), "Ok");
             }
         }
         private async void btnprihvati_Clicked(object sender, EventArgs e)
         {
-            // Opens the detail screen for the station last stored by the selection handler.
-            await Navigation.PushAsync(new PrenosNaGcbStavke(IzabranoBM));
+            // Opens the detail screen for the station last stored by the selection handler; a
+            // station must be picked first.
+            if (selektovan)
+                await Navigation.PushAsync(new PrenosNaGcbStavke(IzabranoBM));
+            else
+                await DisplayAlert("Greška!", "Morate označiti red.", "Ok");
         }
 
         private  void txtpretraga_TextChanged(object sender, TextChangedEventArgs e)

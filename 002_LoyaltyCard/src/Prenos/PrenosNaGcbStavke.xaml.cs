@@ -19,6 +19,8 @@ namespace LoyaltyCard.Prenos
         PrenosStavkeModel SelStavka;
         public bool selektovan;
         int idmat = 0;
+        // The serial number idmat was looked up for.
+        string snmat;
 
         public PrenosNaGcbStavke(BirackaMjesta birmj)
         {
@@ -98,7 +100,7 @@ namespace LoyaltyCard.Prenos
                         // The connection to ParametriTMP.IpAdresa and Port is opened first, so if
                         // that endpoint is unreachable the constructor throws and the stored
                         // procedure never runs.
-                        TcpClient tcpClient = new TcpClient(ParametriTMP.IpAdresa, Convert.ToInt32(ParametriTMP.Port));
+                        using TcpClient tcpClient = new TcpClient(ParametriTMP.IpAdresa, Convert.ToInt32(ParametriTMP.Port));
 
                         using (SqlConnection link = Konekcije.getSqlServer_Konektor())
                         {
@@ -140,7 +142,6 @@ namespace LoyaltyCard.Prenos
 
                         }
                         tcpClient.Close();
-                        tcpClient = null;
                     }
                     catch (Exception o)
                     {
@@ -158,7 +159,7 @@ namespace LoyaltyCard.Prenos
                 // here and is reported by the catch below.
                 if (txtsn.Text.Length >= 3)
                 {
-                    TcpClient tcpClient = new TcpClient(ParametriTMP.IpAdresa, Convert.ToInt32(ParametriTMP.Port));
+                    using TcpClient tcpClient = new TcpClient(ParametriTMP.IpAdresa, Convert.ToInt32(ParametriTMP.Port));
 
                     using (SqlConnection link = Konekcije.getSqlServer_Konektor())
                     {
@@ -175,19 +176,21 @@ namespace LoyaltyCard.Prenos
                         sda.Fill(dt);
 
                         // Only exactly one matching row fills in the article; both zero rows and
-                        // several rows are reported as an unknown serial number, leaving the
-                        // previous name and idmat in place.
+                        // several rows are reported as an unknown serial number and clear the
+                        // shown name, so nothing can be added until a lookup succeeds.
                         if (dt.Rows.Count == 1)
                         {
                             foreach (DataRow dr in dt.Rows)
                             {
                                 lblnaziv.Text = Convert.ToString(dr["NazivArtikla"]);
                                 idmat = Convert.ToInt32(dr["ArtilaId"]);
+                                snmat = txtsn.Text;
                                 btnDodaj.Focus();
                             }                           
                         }
                         else
                         {
+                            lblnaziv.Text = "";
                             await DisplayAlert("Greška!", "SN ne postoji.", "Ok");
                         }
 
@@ -210,12 +213,10 @@ namespace LoyaltyCard.Prenos
             try
             {
                 // A shown article name longer than five characters is taken to mean a successful
-                // lookup happened. btnDodaj sends whatever is in txtsn now, together with idmat
-                // from the last lookup, so editing the serial after the lookup sends a pair that
-                // was never checked together.
-                if (lblnaziv.Text.Length > 5)
+                // lookup happened, and the serial must still be the one idmat was looked up for.
+                if (lblnaziv.Text.Length > 5 && txtsn.Text == snmat)
                 {
-                    TcpClient tcpClient = new TcpClient(ParametriTMP.IpAdresa, Convert.ToInt32(ParametriTMP.Port));
+                    using TcpClient tcpClient = new TcpClient(ParametriTMP.IpAdresa, Convert.ToInt32(ParametriTMP.Port));
 
                     using (SqlConnection link = Konekcije.getSqlServer_Konektor())
                     {
@@ -259,7 +260,6 @@ namespace LoyaltyCard.Prenos
 
                     }
                     tcpClient.Close();
-                    tcpClient = null;
 
 
                 }

@@ -52,17 +52,17 @@ namespace LoyaltyCard.Prenos
             }
             catch (Exception ex)
             {
-
-                // The loading dialog is only hidden on success, so it stays open when the fetch
-                // fails.
+                Acr.UserDialogs.UserDialogs.Instance.HideLoading();
                 await DisplayAlert("Greška!", ex.ToString(), "Ok");
             }
         }
         private async void btnprihvati_Clicked(object sender, EventArgs e)
         {
-            // IzabranoBM is only set by a selection, so confirming before picking a station passes
-            // null to the next page.
-            await Navigation.PushAsync(new PrenosNaSklStavke(IzabranoBM));
+            // IzabranoBM is only set by a selection, so a station must be picked first.
+            if (selektovan)
+                await Navigation.PushAsync(new PrenosNaSklStavke(IzabranoBM));
+            else
+                await DisplayAlert("Greška!", "Morate označiti red.", "Ok");
         }
         private void txtpretraga_TextChanged(object sender, TextChangedEventArgs e)
         {

@@ -22,6 +22,8 @@ namespace LoyaltyCard.Prenos
         /// </summary>
         public bool selektovan;
         int idmat;
+        // The serial number idmat was looked up for.
+        string snmat;
 
         /// <summary>
         /// Row whose Sn is sent to the delete procedure; holds the last selected item until another
@@ -109,9 +111,9 @@ namespace LoyaltyCard.Prenos
                         // The connection to the configured host and port is opened before the SQL
                         // work; if it cannot connect, the exception reaches the catch and the
                         // procedure never runs.
-                        TcpClient client = new TcpClient(LoyaltyCard.Klase.ParametriTMP.IpAdresa, Convert.ToInt32(LoyaltyCard.Klase.ParametriTMP.Port));
+                        using TcpClient client = new TcpClient(LoyaltyCard.Klase.ParametriTMP.IpAdresa, Convert.ToInt32(LoyaltyCard.Klase.ParametriTMP.Port));
 
-                        SqlConnection konekcija = Klase.Konekcije.getSqlServer_Konektor();
+                        using SqlConnection konekcija = Klase.Konekcije.getSqlServer_Konektor();
                         konekcija.Open();
                         SqlCommand cmd = new SqlCommand("sp_AND_DelStavke_Prenos_gcb", konekcija);
                         cmd.CommandType = CommandType.StoredProcedure;
@@ -163,9 +165,9 @@ namespace LoyaltyCard.Prenos
                 // Fewer than three characters, or null text, is rejected before any database call.
                 if (txtsn.Text != null && txtsn.Text.Length >= 3)
                 {
-                    TcpClient client = new TcpClient(LoyaltyCard.Klase.ParametriTMP.IpAdresa, Convert.ToInt32(LoyaltyCard.Klase.ParametriTMP.Port));
+                    using TcpClient client = new TcpClient(LoyaltyCard.Klase.ParametriTMP.IpAdresa, Convert.ToInt32(LoyaltyCard.Klase.ParametriTMP.Port));
 
-                    SqlConnection konekcija = Klase.Konekcije.getSqlServer_Konektor();
+                    using SqlConnection konekcija = Klase.Konekcije.getSqlServer_Konektor();
                     konekcija.Open();
                     DataTable dt = new DataTable();
                     SqlCommand cmd = new SqlCommand("sp_AND_GetMatSn", konekcija);
@@ -176,7 +178,7 @@ namespace LoyaltyCard.Prenos
                     SqlAdapter.Fill(dt);
 
                     // Only an exact single match is accepted; zero rows or several rows both show
-                    // "SN ne postoji.", and lblnaziv keeps its previous text in that case.
+                    // "SN ne postoji." and clear lblnaziv.
                     if (dt.Rows.Count == 1)
                     {
                         foreach (DataRow row in dt.Rows)
@@ -186,6 +188,7 @@ namespace LoyaltyCard.Prenos
                             // idmat is kept for btnDodaj_Clicked, so the article added is the one
                             // from the last successful lookup.
                             idmat = Convert.ToInt32(row["ArtilaId"]);
+                            snmat = txtsn.Text;
                         }
 
                         // Moving focus to the add button lets the user confirm with one more press
@@ -194,6 +197,7 @@ namespace LoyaltyCard.Prenos
                     }
                     else
                     {
+                        lblnaziv.Text = "";
                         await this.DisplayAlert("Greška!", "SN ne postoji.", "Ok");
                     }
                 }
@@ -214,14 +218,13 @@ namespace LoyaltyCard.Prenos
         {
             try
             {
-                // A label longer than five characters is taken as proof that a lookup succeeded.
-                // Its text is not tied to the current txtsn value, so editing the SN after a
-                // lookup still sends the old idmat with the new text.
-                if (lblnaziv.Text.Length > 5)
+                // A label longer than five characters is taken as proof that a lookup succeeded,
+                // and the SN must still be the one idmat was looked up for.
+                if (lblnaziv.Text.Length > 5 && txtsn.Text == snmat)
                 {
-                    TcpClient client = new TcpClient(LoyaltyCard.Klase.ParametriTMP.IpAdresa, Convert.ToInt32(LoyaltyCard.Klase.ParametriTMP.Port));
+                    using TcpClient client = new TcpClient(LoyaltyCard.Klase.ParametriTMP.IpAdresa, Convert.ToInt32(LoyaltyCard.Klase.ParametriTMP.Port));
 
-                    SqlConnection konekcija = Klase.Konekcije.getSqlServer_Konektor();
+                    using SqlConnection konekcija = Klase.Konekcije.getSqlServer_Konektor();
                     konekcija.Open();
                     SqlCommand cmd = new SqlCommand("sp_AND_Add_Prenos_skl", konekcija);
                     cmd.CommandType = CommandType.StoredProcedure;

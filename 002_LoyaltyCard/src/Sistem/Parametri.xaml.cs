@@ -28,7 +28,7 @@ namespace LoyaltyCard.Sistem
                     // the dialog keeps the user signed in.
                     if (radnja == true)
                     {
-                        ObrisiSve();
+                        await ObrisiSve();
                         Process.GetCurrentProcess().CloseMainWindow();
                     }
                 });
@@ -41,7 +41,7 @@ namespace LoyaltyCard.Sistem
         /// <summary>
         /// Failures while deleting the stored login are reported here in their own dialog.
         /// </summary>
-        private async void ObrisiSve() 
+        private async System.Threading.Tasks.Task ObrisiSve() 
         {
             try 
             {

@@ -43,9 +43,9 @@ namespace LoyaltyCard.Sistem{
                     Acr.UserDialogs.UserDialogs.Instance.HideLoading();
                 }
             }
-            catch (Exception)
+            catch (Exception ex)
             {
-                 throw;
+                await DisplayAlert("Greška", ex.ToString(), "OK");
             }
         }
         public async System.Threading.Tasks.Task<System.Collections.Generic.List<UpgradeModel>> GetRepositoriesAsync(string uri)
@@ -101,7 +101,7 @@ namespace LoyaltyCard.Sistem{
         private void DownloadApkAsync()
         {
             filesService.OnFileDownloaded += FilesService_OnFileDownloaded;
-            filesService.DownloadFile(@"http://updates.example/api/Downloads/download?komp=" +ParametriTMP.SifraKomitenta + "&file=" + NazivFile, "Apk", NazivFile);
+            filesService.DownloadFile(@"https://updates.example/api/Downloads/download?komp=" +ParametriTMP.SifraKomitenta + "&file=" + NazivFile, "Apk", NazivFile);
         }
 
         private void aa_SelectionChanged(object sender, SelectionChangedEventArgs e)

@@ -48,9 +48,9 @@ namespace LoyaltyCard.Skladistenje
                 // The constructor opens a socket to the configured address and port. If that host
                 // cannot be reached, it throws before any SQL work, and the catch block reports
                 // the failure.
-                TcpClient tcpv = new TcpClient(ParametriTMP.IpAdresa, Convert.ToInt32(ParametriTMP.Port));
+                using TcpClient tcpv = new TcpClient(ParametriTMP.IpAdresa, Convert.ToInt32(ParametriTMP.Port));
 
-                SqlConnection vezaSql = Konekcije.getSqlServer_Konektor();
+                using SqlConnection vezaSql = Konekcije.getSqlServer_Konektor();
                 vezaSql.Open();
                 DataTable dt = new DataTable();
                 SqlCommand cmd = new SqlCommand("sp_GetAdresiranjeLokacija", vezaSql);
@@ -126,20 +126,27 @@ namespace LoyaltyCard.Skladistenje
                 bool answer = await DisplayAlert("Pitanje?", "Želite li brisati označenu stavku ?", "Da", "Ne");
                 if (answer == true)
                 {
-                    TcpClient tcpv = new TcpClient(ParametriTMP.IpAdresa, Convert.ToInt32(ParametriTMP.Port));
-                    SqlConnection vezaSql = Konekcije.getSqlServer_Konektor();
-                    if (vezaSql.State == System.Data.ConnectionState.Closed)
-                        vezaSql.Open();
-                    // The delete matches on both the article and the location, so only the
-                    // selected assignment row is removed. Null keys are sent as empty strings.
-                    SqlCommand upiti = new SqlCommand("DELETE FROM dbo.WMS_LOKACIJE_ARTIKLI WHERE IDARTIKAL = @IdArtikal AND LOKACIJAID = @LokacijaId", vezaSql);
-                    upiti.Parameters.AddWithValue("@IdArtikal", Artikl ?? "");
-                    upiti.Parameters.AddWithValue("@LokacijaId", Lokacija ?? "");
-                    upiti.ExecuteNonQuery();
-                    // The list is reloaded with the current search text so the deleted row
-                    // disappears.
-                    napunistavke(txtpodatak.Text);
-                    tcpv.Close();
+                    try
+                    {
+                        using TcpClient tcpv = new TcpClient(ParametriTMP.IpAdresa, Convert.ToInt32(ParametriTMP.Port));
+                        using SqlConnection vezaSql = Konekcije.getSqlServer_Konektor();
+                        if (vezaSql.State == System.Data.ConnectionState.Closed)
+                            vezaSql.Open();
+                        // The delete matches on both the article and the location, so only the
+                        // selected assignment row is removed. Null keys are sent as empty strings.
+                        SqlCommand upiti = new SqlCommand("DELETE FROM dbo.WMS_LOKACIJE_ARTIKLI WHERE IDARTIKAL = @IdArtikal AND LOKACIJAID = @LokacijaId", vezaSql);
+                        upiti.Parameters.AddWithValue("@IdArtikal", Artikl ?? "");
+                        upiti.Parameters.AddWithValue("@LokacijaId", Lokacija ?? "");
+                        upiti.ExecuteNonQuery();
+                        // The list is reloaded with the current search text so the deleted row
+                        // disappears.
+                        napunistavke(txtpodatak.Text);
+                        tcpv.Close();
+                    }
+                    catch (Exception ex)
+                    {
+                        await DisplayAlert("Greška!", ex.ToString(), "Ok");
+                    }
                 }
             }
             else
@@ -150,6 +157,11 @@ namespace LoyaltyCard.Skladistenje
 
         private async void aa_SelectionChanged(object sender, SelectionChangedEventArgs e)
         {
+            if (e.CurrentSelection.Count == 0)
+            {
+                selektovan = false;
+                return;
+            }
             var selecteditem = e.CurrentSelection[0] as AdresiranjeLokacijaModel;
             if (selecteditem != null)
             {
@@ -172,9 +184,9 @@ namespace LoyaltyCard.Skladistenje
                 else
                     tipPret = 2;
 
-                TcpClient tcpv = new TcpClient(ParametriTMP.IpAdresa, Convert.ToInt32(ParametriTMP.Port));
+                using TcpClient tcpv = new TcpClient(ParametriTMP.IpAdresa, Convert.ToInt32(ParametriTMP.Port));
 
-                SqlConnection vezaSql = Konekcije.getSqlServer_Konektor();
+                using SqlConnection vezaSql = Konekcije.getSqlServer_Konektor();
                 vezaSql.Open();
                 DataTable dt = new DataTable();
                 SqlCommand cmd = new SqlCommand("sp_GetLokacija", vezaSql);
@@ -193,8 +205,6 @@ namespace LoyaltyCard.Skladistenje
                         txtlokacija.Text = Convert.ToString(dr[1]);
                         txtean.Focus();
                     }
-                    // This socket is closed only when the location is found. On the not-found path
-                    // it is left open.
                     tcpv.Close();
                 }
                 else
@@ -215,9 +225,9 @@ namespace LoyaltyCard.Skladistenje
         {
             try
             {
-                TcpClient tcpv = new TcpClient(ParametriTMP.IpAdresa, Convert.ToInt32(ParametriTMP.Port));
+                using TcpClient tcpv = new TcpClient(ParametriTMP.IpAdresa, Convert.ToInt32(ParametriTMP.Port));
 
-                SqlConnection vezaSql = Konekcije.getSqlServer_Konektor();
+                using SqlConnection vezaSql = Konekcije.getSqlServer_Konektor();
                 vezaSql.Open();
                 DataTable dt = new DataTable();
                 SqlCommand cmd = new SqlCommand("sp_GetArtikalAtributi", vezaSql);
@@ -268,9 +278,9 @@ namespace LoyaltyCard.Skladistenje
                 // location lookup.
                 if (txtlokacijaid.Text != "" & txtean.Text != "")
                 {
-                    TcpClient tcpv = new TcpClient(ParametriTMP.IpAdresa, Convert.ToInt32(ParametriTMP.Port));
+                    using TcpClient tcpv = new TcpClient(ParametriTMP.IpAdresa, Convert.ToInt32(ParametriTMP.Port));
 
-                    SqlConnection vezaSql = Konekcije.getSqlServer_Konektor();
+                    using SqlConnection vezaSql = Konekcije.getSqlServer_Konektor();
                     vezaSql.Open();
                     SqlCommand cmd = new SqlCommand("sp_AdresiranjeProvjera", vezaSql);
                     cmd.CommandType = CommandType.StoredProcedure;

@@ -39,7 +39,7 @@ namespace LoyaltyCard.Skladistenje
             {
                 try
                 {
-                    TcpClient tcpc = new TcpClient(Klase.ParametriTMP.IpAdresa, Convert.ToInt32(Klase.ParametriTMP.Port));
+                    using TcpClient tcpc = new TcpClient(Klase.ParametriTMP.IpAdresa, Convert.ToInt32(Klase.ParametriTMP.Port));
 
                     // Exactly one radio button is checked because they share one group, with
                     // location checked by default; the branches keep that order.
@@ -84,7 +84,7 @@ namespace LoyaltyCard.Skladistenje
             {
                 // Opening the socket checks that the configured host and port are reachable before
                 // querying; a refused connection throws and is shown as an error alert.
-                TcpClient tcpc = new TcpClient(Klase.ParametriTMP.IpAdresa, Convert.ToInt32(Klase.ParametriTMP.Port));
+                using TcpClient tcpc = new TcpClient(Klase.ParametriTMP.IpAdresa, Convert.ToInt32(Klase.ParametriTMP.Port));
 
                 if (tipizv == 1)
                 {
@@ -152,10 +152,9 @@ namespace LoyaltyCard.Skladistenje
                                     a.Kolicina = dr[5].ToString();
                                     a.Jci = dr[6].ToString();
                                     a.Lot = dr[7].ToString();
-                                    // The expiry date goes through its string form, so a DBNull
-                                    // (empty string) or a text the device culture cannot parse
-                                    // throws and the whole list is lost to the error alert.
-                                    a.RokTrajanja = Convert.ToDateTime(dr[8].ToString());
+                                    // The expiry date is taken as it comes; a DBNull becomes
+                                    // DateTime.MinValue.
+                                    a.RokTrajanja = Convert.ToDateTime(dr[8] == DBNull.Value ? null : dr[8]);
 
                                     art.Add(a);
                                 }
@@ -196,7 +195,7 @@ namespace LoyaltyCard.Skladistenje
                                 s.Kolicina = dr[5].ToString();
                                 s.Jci = dr[6].ToString();
                                 s.Lot = dr[7].ToString();
-                                s.RokTrajanja = Convert.ToDateTime(dr[8].ToString());
+                                s.RokTrajanja = Convert.ToDateTime(dr[8] == DBNull.Value ? null : dr[8]);
 
                                 sscc.Add(s);
                             }
@@ -235,7 +234,7 @@ namespace LoyaltyCard.Skladistenje
                                 a.Kolicina = dr[5].ToString();
                                 a.Jci = dr[6].ToString();
                                 a.Lot = dr[7].ToString();
-                                a.RokTrajanja = Convert.ToDateTime(dr[8].ToString());
+                                a.RokTrajanja = Convert.ToDateTime(dr[8] == DBNull.Value ? null : dr[8]);
 
                                 art.Add(a);
                             }
@@ -264,7 +263,7 @@ namespace LoyaltyCard.Skladistenje
             {
                 try
                 {
-                    TcpClient tcpc = new TcpClient(Klase.ParametriTMP.IpAdresa, Convert.ToInt32(Klase.ParametriTMP.Port));
+                    using TcpClient tcpc = new TcpClient(Klase.ParametriTMP.IpAdresa, Convert.ToInt32(Klase.ParametriTMP.Port));
 
                     if (rblokacija.IsChecked == true)
                     {

@@ -50,8 +50,8 @@ namespace LoyaltyCard.Skladistenje
         {
             try
             {
-                TcpClient client = new TcpClient(LoyaltyCard.Klase.ParametriTMP.IpAdresa, Convert.ToInt32(LoyaltyCard.Klase.ParametriTMP.Port));
-                SqlConnection conn = LoyaltyCard.Klase.Konekcije.getSqlServer_Konektor();
+                using TcpClient client = new TcpClient(LoyaltyCard.Klase.ParametriTMP.IpAdresa, Convert.ToInt32(LoyaltyCard.Klase.ParametriTMP.Port));
+                using SqlConnection conn = LoyaltyCard.Klase.Konekcije.getSqlServer_Konektor();
                 conn.Open();
                 DataTable dtNext = new DataTable();
                 SqlCommand cmdNext = new SqlCommand("sp_GetKLokacija", conn);
@@ -93,9 +93,9 @@ namespace LoyaltyCard.Skladistenje
                 // The TcpClient constructor connects straight away. An unreachable configured host
                 // therefore throws here, before any database call, and the catch below shows the
                 // error.
-                TcpClient client = new TcpClient(LoyaltyCard.Klase.ParametriTMP.IpAdresa, Convert.ToInt32(LoyaltyCard.Klase.ParametriTMP.Port));
+                using TcpClient client = new TcpClient(LoyaltyCard.Klase.ParametriTMP.IpAdresa, Convert.ToInt32(LoyaltyCard.Klase.ParametriTMP.Port));
 
-                SqlConnection conn = LoyaltyCard.Klase.Konekcije.getSqlServer_Konektor();
+                using SqlConnection conn = LoyaltyCard.Klase.Konekcije.getSqlServer_Konektor();
                 conn.Open();
                 DataTable dtNext = new DataTable();
                 SqlCommand cmdNext = new SqlCommand("sp_GetLokacija", conn);
@@ -116,7 +116,7 @@ namespace LoyaltyCard.Skladistenje
                         txtLokacijaSaId.Text = Convert.ToString(dr[0]);
                         txtLokacijaSa.Text = Convert.ToString(dr[1]);
                     }
-                    SqlConnection conn2 = LoyaltyCard.Klase.Konekcije.getSqlServer_Konektor();
+                    using SqlConnection conn2 = LoyaltyCard.Klase.Konekcije.getSqlServer_Konektor();
                     conn2.Open();
                     DataTable dt2 = new DataTable();
                     SqlCommand cmd2 = new SqlCommand("sp_GetSSCCZaLokaciju", conn2);
@@ -139,7 +139,7 @@ namespace LoyaltyCard.Skladistenje
 
                             // This query, and each one nested under it, uses the values just
                             // written into the fields. The order of the lookups matters.
-                            SqlConnection conn3 = LoyaltyCard.Klase.Konekcije.getSqlServer_Konektor();
+                            using SqlConnection conn3 = LoyaltyCard.Klase.Konekcije.getSqlServer_Konektor();
                             conn3.Open();
                             DataTable dt3 = new DataTable();
                             SqlCommand cmd3 = new SqlCommand("sp_GetArtikalZaLokacijuZaSSCC", conn3);
@@ -161,7 +161,7 @@ namespace LoyaltyCard.Skladistenje
                                     txtArtrikalSa.Text = Convert.ToString(dr3["artilaid"]);
                                     txtnazivartikla.Text = Convert.ToString(dr3["nazivartikla"]);
 
-                                    SqlConnection conn4 = LoyaltyCard.Klase.Konekcije.getSqlServer_Konektor();
+                                    using SqlConnection conn4 = LoyaltyCard.Klase.Konekcije.getSqlServer_Konektor();
                                     conn4.Open();
                                     DataTable dt4 = new DataTable();
                                     SqlCommand cmd4 = new SqlCommand("sp_GetLotZaLokacijuZaSSCCZaArtikal", conn4);
@@ -182,7 +182,7 @@ namespace LoyaltyCard.Skladistenje
                                         {
                                             txtlot.Text = Convert.ToString(dr4["lot"]);
 
-                                            SqlConnection conn5 = LoyaltyCard.Klase.Konekcije.getSqlServer_Konektor();
+                                            using SqlConnection conn5 = LoyaltyCard.Klase.Konekcije.getSqlServer_Konektor();
                                             conn5.Open();
                                             DataTable dt5 = new DataTable();
                                             SqlCommand cmd5 = new SqlCommand("sp_GetRokZaLokacijuZaSSCCZaArtikalZaLot", conn5);
@@ -205,10 +205,9 @@ namespace LoyaltyCard.Skladistenje
                                             {
                                                 foreach (DataRow dr5 in dt5.Rows)
                                                 {
-                                                    // The expiry value is read here but not written to
-                                                    // txtrok. The required-field check at submit still
-                                                    // tests txtrok.
-                                                    string rok = Convert.ToString(dr5["roktrajanja"]);
+                                                    // The expiry goes into txtrok, which the
+                                                    // required-field check at submit tests.
+                                                    txtrok.Text = Convert.ToString(dr5["roktrajanja"]);
 
                                                 }
 
@@ -266,9 +265,9 @@ namespace LoyaltyCard.Skladistenje
         {
             try
             {
-                TcpClient client = new TcpClient(LoyaltyCard.Klase.ParametriTMP.IpAdresa, Convert.ToInt32(LoyaltyCard.Klase.ParametriTMP.Port));
+                using TcpClient client = new TcpClient(LoyaltyCard.Klase.ParametriTMP.IpAdresa, Convert.ToInt32(LoyaltyCard.Klase.ParametriTMP.Port));
 
-                SqlConnection conn2 = LoyaltyCard.Klase.Konekcije.getSqlServer_Konektor();
+                using SqlConnection conn2 = LoyaltyCard.Klase.Konekcije.getSqlServer_Konektor();
                 conn2.Open();
                 DataTable dt2 = new DataTable();
                 SqlCommand cmd2 = new SqlCommand("sp_GetSSCCZaLokaciju", conn2);
@@ -286,7 +285,7 @@ namespace LoyaltyCard.Skladistenje
                     {
                         txtSSCCSa.Text = Convert.ToString(dr2["SSCC"]);
 
-                        SqlConnection conn3 = LoyaltyCard.Klase.Konekcije.getSqlServer_Konektor();
+                        using SqlConnection conn3 = LoyaltyCard.Klase.Konekcije.getSqlServer_Konektor();
                         conn3.Open();
                         DataTable dt3 = new DataTable();
                         SqlCommand cmd3 = new SqlCommand("sp_GetArtikalZaLokacijuZaSSCC", conn3);
@@ -306,7 +305,7 @@ namespace LoyaltyCard.Skladistenje
                                 txtArtrikalSa.Text = Convert.ToString(dr3["artilaid"]);
                                 txtnazivartikla.Text = Convert.ToString(dr3["nazivartikla"]);
 
-                                SqlConnection conn4 = LoyaltyCard.Klase.Konekcije.getSqlServer_Konektor();
+                                using SqlConnection conn4 = LoyaltyCard.Klase.Konekcije.getSqlServer_Konektor();
                                 conn4.Open();
                                 DataTable dt4 = new DataTable();
                                 SqlCommand cmd4 = new SqlCommand("sp_GetLotZaLokacijuZaSSCCZaArtikal", conn4);
@@ -327,7 +326,7 @@ namespace LoyaltyCard.Skladistenje
                                     {
                                         txtlot.Text = Convert.ToString(dr4["lot"]);
 
-                                        SqlConnection conn5 = LoyaltyCard.Klase.Konekcije.getSqlServer_Konektor();
+                                        using SqlConnection conn5 = LoyaltyCard.Klase.Konekcije.getSqlServer_Konektor();
                                         conn5.Open();
                                         DataTable dt5 = new DataTable();
                                         SqlCommand cmd5 = new SqlCommand("sp_GetRokZaLokacijuZaSSCCZaArtikalZaLot", conn5);
@@ -347,7 +346,7 @@ namespace LoyaltyCard.Skladistenje
                                         {
                                             foreach (DataRow dr5 in dt5.Rows)
                                             {
-                                                string rok = Convert.ToString(dr5["roktrajanja"]);
+                                                txtrok.Text = Convert.ToString(dr5["roktrajanja"]);
 
                                             }
 
@@ -392,9 +391,9 @@ namespace LoyaltyCard.Skladistenje
         {
             try
             {
-                TcpClient client = new TcpClient(LoyaltyCard.Klase.ParametriTMP.IpAdresa, Convert.ToInt32(LoyaltyCard.Klase.ParametriTMP.Port));
+                using TcpClient client = new TcpClient(LoyaltyCard.Klase.ParametriTMP.IpAdresa, Convert.ToInt32(LoyaltyCard.Klase.ParametriTMP.Port));
 
-                SqlConnection conn = LoyaltyCard.Klase.Konekcije.getSqlServer_Konektor();
+                using SqlConnection conn = LoyaltyCard.Klase.Konekcije.getSqlServer_Konektor();
                 conn.Open();
                 DataTable dt = new DataTable();
                 SqlCommand cmd = new SqlCommand("sp_GetArtikalAtributi", conn);
@@ -420,7 +419,7 @@ namespace LoyaltyCard.Skladistenje
         {
             try
             {
-                TcpClient client = new TcpClient(LoyaltyCard.Klase.ParametriTMP.IpAdresa, Convert.ToInt32(LoyaltyCard.Klase.ParametriTMP.Port));
+                using TcpClient client = new TcpClient(LoyaltyCard.Klase.ParametriTMP.IpAdresa, Convert.ToInt32(LoyaltyCard.Klase.ParametriTMP.Port));
                 // Same Tip rule as the source location: all numeric gives 1, otherwise 2.
                 int Tip = 0;
                 if (IsNumeric(txtLokacijaNa.Text))
@@ -431,7 +430,7 @@ namespace LoyaltyCard.Skladistenje
                 {
                     Tip = 2;
                 }
-                SqlConnection conn = LoyaltyCard.Klase.Konekcije.getSqlServer_Konektor();
+                using SqlConnection conn = LoyaltyCard.Klase.Konekcije.getSqlServer_Konektor();
                 conn.Open();
                 DataTable dtNext = new DataTable();
                 SqlCommand cmdNext = new SqlCommand("sp_GetLokacija", conn);
@@ -448,7 +447,7 @@ namespace LoyaltyCard.Skladistenje
                         txtLokacijaNaId.Text = Convert.ToString(dr[0]);
                         txtLokacijaNa.Text = Convert.ToString(dr[1]);
                     }
-                    SqlConnection conn2 = LoyaltyCard.Klase.Konekcije.getSqlServer_Konektor();
+                    using SqlConnection conn2 = LoyaltyCard.Klase.Konekcije.getSqlServer_Konektor();
                     conn2.Open();
                     DataTable dt2 = new DataTable();
                     SqlCommand cmd2 = new SqlCommand("sp_GetSSCCZaLokaciju", conn2);
@@ -538,8 +537,8 @@ namespace LoyaltyCard.Skladistenje
         {
             try
             {
-                TcpClient client = new TcpClient(LoyaltyCard.Klase.ParametriTMP.IpAdresa, Convert.ToInt32(LoyaltyCard.Klase.ParametriTMP.Port));
-                SqlConnection conn4 = LoyaltyCard.Klase.Konekcije.getSqlServer_Konektor();
+                using TcpClient client = new TcpClient(LoyaltyCard.Klase.ParametriTMP.IpAdresa, Convert.ToInt32(LoyaltyCard.Klase.ParametriTMP.Port));
+                using SqlConnection conn4 = LoyaltyCard.Klase.Konekcije.getSqlServer_Konektor();
                 conn4.Open();
                 DataTable dt4 = new DataTable();
                 SqlCommand cmd4 = new SqlCommand("sp_GetSSCCZaLokaciju", conn4);
@@ -581,7 +580,7 @@ namespace LoyaltyCard.Skladistenje
                 // message below.
                 if(Convert.ToDecimal(txtkolicina.Text) > 0)
                     {
-                        TcpClient client = new TcpClient(LoyaltyCard.Klase.ParametriTMP.IpAdresa, Convert.ToInt32(LoyaltyCard.Klase.ParametriTMP.Port));
+                        using TcpClient client = new TcpClient(LoyaltyCard.Klase.ParametriTMP.IpAdresa, Convert.ToInt32(LoyaltyCard.Klase.ParametriTMP.Port));
                         // The note goes into the payload text, so a missing note is turned into an
                         // empty string first.
                         if (LoyaltyCard.Klase.ParametriTMP.Napomena == null)
@@ -619,6 +618,7 @@ namespace LoyaltyCard.Skladistenje
                                     LoyaltyCard.Klase.ParametriTMP.Napomena = "";
                                     txtSSCCSa.Text = "";
                                     txtlot.Text = "";
+                                    txtrok.Text = "";
                                     txtLokacijaSaId.Text = "";
                                     txtArtrikalSa.Text = "";
                                     txtLokacijaNaId.Text = "";

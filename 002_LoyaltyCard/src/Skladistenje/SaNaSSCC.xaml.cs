@@ -62,7 +62,7 @@ namespace LoyaltyCard.Skladistenje
                 // Opening a TcpClient to ParametriTMP.IpAdresa:Port acts as a reachability check:
                 // if the host is down the constructor throws and the catch shows the error before
                 // any database call is made.
-                var client = new System.Net.Sockets.TcpClient(ParametriTMP.IpAdresa, Convert.ToInt32(ParametriTMP.Port));
+                using var client = new System.Net.Sockets.TcpClient(ParametriTMP.IpAdresa, Convert.ToInt32(ParametriTMP.Port));
                 using (SqlConnection cnn = Konekcije.getSqlServer_Konektor())
                 {
                     cnn.Open();
@@ -120,11 +120,11 @@ namespace LoyaltyCard.Skladistenje
                     }
                     else
                     {
+                        txtLokacijaSaId.Text = "";
                         await DisplayAlert("Greška!", "Lokacija ne postoji u bazi.", "Ok");
                     }
                 }
                 client.Close();
-                client = null;
             }
             catch (Exception ex)
             {
@@ -136,7 +136,7 @@ namespace LoyaltyCard.Skladistenje
         {
             try
             {
-                var client = new System.Net.Sockets.TcpClient(ParametriTMP.IpAdresa, Convert.ToInt32(ParametriTMP.Port));
+                using var client = new System.Net.Sockets.TcpClient(ParametriTMP.IpAdresa, Convert.ToInt32(ParametriTMP.Port));
                 using (SqlConnection cnn = Konekcije.getSqlServer_Konektor())
                 {
                     cnn.Open();
@@ -164,7 +164,6 @@ namespace LoyaltyCard.Skladistenje
 
                 }
                 client.Close();
-                client = null;
             }
             catch (Exception ex)
             {
@@ -176,7 +175,7 @@ namespace LoyaltyCard.Skladistenje
             try
             {
                 int Tip = 0;
-                var client = new System.Net.Sockets.TcpClient(ParametriTMP.IpAdresa, Convert.ToInt32(ParametriTMP.Port));
+                using var client = new System.Net.Sockets.TcpClient(ParametriTMP.IpAdresa, Convert.ToInt32(ParametriTMP.Port));
                 if (IsNumeric(txtLokacijaNa.Text))
                 {
                     Tip = 1;
@@ -209,12 +208,12 @@ namespace LoyaltyCard.Skladistenje
                     }
                     else
                     {
+                        txtLokacijaNaId.Text = "";
                         await DisplayAlert("Greška!", "Lokacija ne postoji u bazi.", "Ok");
                         txtLokacijaNa.Focus();
                     }
                 }
                 client.Close();
-                client = null;
             }
             catch (Exception ex)
             {
@@ -234,7 +233,7 @@ namespace LoyaltyCard.Skladistenje
         {
             try
             {
-                var client = new System.Net.Sockets.TcpClient(ParametriTMP.IpAdresa, Convert.ToInt32(ParametriTMP.Port));
+                using var client = new System.Net.Sockets.TcpClient(ParametriTMP.IpAdresa, Convert.ToInt32(ParametriTMP.Port));
                 // A null note becomes "" so that it is never left out of the joined parameter
                 // string.
                 if (ParametriTMP.Napomena == null)

@@ -45,7 +45,7 @@ namespace LoyaltyCard.Skladistenje
                 int type = 0;
                 // The connection is opened first, so if the configured host cannot be reached, the
                 // lookup never runs and the catch block shows the error.
-                TcpClient client = new TcpClient(ParametriTMP.IpAdresa, Convert.ToInt32(ParametriTMP.Port));
+                using TcpClient client = new TcpClient(ParametriTMP.IpAdresa, Convert.ToInt32(ParametriTMP.Port));
                 // @Tip selects the lookup mode: 1 for text that is all digits, 2 for anything
                 // else. An empty string counts as numeric, because All is true on an empty
                 // sequence. Null text makes All throw, and the catch block reports it.
@@ -57,7 +57,7 @@ namespace LoyaltyCard.Skladistenje
                 {
                     type = 2;
                 }
-                SqlConnection con = Konekcije.getSqlServer_Konektor();
+                using SqlConnection con = Konekcije.getSqlServer_Konektor();
                 con.Open();
                 DataTable dt = new DataTable();
                 SqlCommand cmd = new SqlCommand("sp_GetLokacija", con);
@@ -94,8 +94,8 @@ namespace LoyaltyCard.Skladistenje
         {
             try
             {
-                TcpClient client = new TcpClient(ParametriTMP.IpAdresa, Convert.ToInt32(ParametriTMP.Port));
-                SqlConnection con = Konekcije.getSqlServer_Konektor();
+                using TcpClient client = new TcpClient(ParametriTMP.IpAdresa, Convert.ToInt32(ParametriTMP.Port));
+                using SqlConnection con = Konekcije.getSqlServer_Konektor();
                 con.Open();
                 DataTable dt = new DataTable();
                 SqlCommand cmd = new SqlCommand("sp_GetLokacijaZaSSCC", con);
@@ -115,7 +115,7 @@ namespace LoyaltyCard.Skladistenje
                             // The SSCC's LOKACIJAID is looked up with @Tip 1. That is the same
                             // mode a digits-only location entry uses.
                             string naz = Convert.ToString(item["LOKACIJAID"]);
-                            SqlConnection conLok = Konekcije.getSqlServer_Konektor();
+                            using SqlConnection conLok = Konekcije.getSqlServer_Konektor();
                             conLok.Open();
                             DataTable dtLok = new DataTable();
                             SqlCommand cmdLok = new SqlCommand("sp_GetLokacija", conLok);
@@ -170,8 +170,8 @@ namespace LoyaltyCard.Skladistenje
         {
             try
             {
-                TcpClient client = new TcpClient(ParametriTMP.IpAdresa, Convert.ToInt32(ParametriTMP.Port));
-                SqlConnection con = Konekcije.getSqlServer_Konektor();
+                using TcpClient client = new TcpClient(ParametriTMP.IpAdresa, Convert.ToInt32(ParametriTMP.Port));
+                using SqlConnection con = Konekcije.getSqlServer_Konektor();
                 con.Open();
                 DataTable dt = new DataTable();
                 SqlCommand cmd = new SqlCommand("sp_GetLokacijaZaSSCC", con);
@@ -189,7 +189,7 @@ namespace LoyaltyCard.Skladistenje
                         foreach (DataRow item in dt.Rows)
                         {
                             string naz = Convert.ToString(item["LOKACIJAID"]);
-                            SqlConnection conLok = Konekcije.getSqlServer_Konektor();
+                            using SqlConnection conLok = Konekcije.getSqlServer_Konektor();
                             conLok.Open();
                             DataTable dtLok = new DataTable();
                             SqlCommand cmdLok = new SqlCommand("sp_GetLokacija", conLok);
@@ -245,7 +245,7 @@ namespace LoyaltyCard.Skladistenje
             try
             {
                 int type = 0;
-                TcpClient client = new TcpClient(ParametriTMP.IpAdresa, Convert.ToInt32(ParametriTMP.Port));
+                using TcpClient client = new TcpClient(ParametriTMP.IpAdresa, Convert.ToInt32(ParametriTMP.Port));
                 // Location type rule as for the source: 1 for digits only (empty included), 2
                 // otherwise.
                 if (IsNumeric(txtLokacijaNa.Text))
@@ -256,7 +256,7 @@ namespace LoyaltyCard.Skladistenje
                 {
                     type = 2;
                 }
-                SqlConnection con = Konekcije.getSqlServer_Konektor();
+                using SqlConnection con = Konekcije.getSqlServer_Konektor();
                 con.Open();
                 DataTable dt = new DataTable();
                 SqlCommand cmd = new SqlCommand("sp_GetLokacija", con);
@@ -297,7 +297,7 @@ namespace LoyaltyCard.Skladistenje
             {
                 // The TCP connection opens before any other work, so an unreachable host or port
                 // stops the merge with an exception. The socket itself is never read or written.
-                TcpClient client = new TcpClient(ParametriTMP.IpAdresa, Convert.ToInt32(ParametriTMP.Port));
+                using TcpClient client = new TcpClient(ParametriTMP.IpAdresa, Convert.ToInt32(ParametriTMP.Port));
                 // The note is appended as the last field of the merge string, so a null note
                 // becomes empty text rather than breaking the concatenation.
                 if (ParametriTMP.Napomena == null)

@@ -84,9 +84,9 @@ namespace LoyaltyCard.Ulazi
                     {
                         // The connection to ParametriTMP.IpAdresa and Port is made before any
                         // database work, so if it fails, no receipt header is written.
-                        TcpClient client = new TcpClient(ParametriTMP.IpAdresa, Convert.ToInt32(ParametriTMP.Port));
+                        using TcpClient client = new TcpClient(ParametriTMP.IpAdresa, Convert.ToInt32(ParametriTMP.Port));
 
-                        SqlConnection Sqlkonekcija = Konekcije.getSqlServer_Konektor();
+                        using SqlConnection Sqlkonekcija = Konekcije.getSqlServer_Konektor();
                         Sqlkonekcija.Open();
                         // The procedure returns four outputs: a message, a ramp id, a new document
                         // number and a status code, where zero means success.
@@ -142,7 +142,6 @@ namespace LoyaltyCard.Ulazi
                         }
 
                         client.Close();
-                        client = null;
 
 
 

@@ -78,15 +78,14 @@ namespace LoyaltyCard.Ulazi
                     ParametriTMP.NazivPartnera = idPartner;
                     ParametriTMP.NazivPartnera = nazivPartnera;
                     #region testiranje konekcije
-                    TcpClient konekcija;
                     try
                     {
                         // The TCP connect only probes that the configured address and port are
                         // reachable; if it throws, the catch below shows the error and no stored
                         // procedure runs.
-                        konekcija = new TcpClient(ParametriTMP.IpAdresa, Convert.ToInt32(ParametriTMP.Port));
+                        using TcpClient konekcija = new TcpClient(ParametriTMP.IpAdresa, Convert.ToInt32(ParametriTMP.Port));
 
-                        SqlConnection cnn = Konekcije.getSqlServer_Konektor();
+                        using SqlConnection cnn = Konekcije.getSqlServer_Konektor();
                         cnn.Open();
 
                         SqlCommand command = new SqlCommand("sp_AND_Add_UlazZaglavlje", cnn);
@@ -132,7 +131,6 @@ namespace LoyaltyCard.Ulazi
                             }
                         }
                         konekcija.Close();
-                        konekcija = null;
                     }
                     catch (Exception ex)
                     {

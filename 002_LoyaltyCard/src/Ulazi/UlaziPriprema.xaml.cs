@@ -121,9 +121,9 @@ namespace LoyaltyCard.Ulazi
                             // The TCP connection is opened and closed around the database call, so
                             // an unreachable address or port reaches the catch before any SQL
                             // runs.
-                            TcpClient _tcpClient = new TcpClient(ParametriTMP.IpAdresa, Convert.ToInt32(ParametriTMP.Port));
+                            using TcpClient _tcpClient = new TcpClient(ParametriTMP.IpAdresa, Convert.ToInt32(ParametriTMP.Port));
 
-                            SqlConnection cnn = Konekcije.getSqlServer_Konektor();
+                            using SqlConnection cnn = Konekcije.getSqlServer_Konektor();
                                 cnn.Open();
                                 SqlCommand _sqlCommand1 = new SqlCommand("sp_AND_CHN_UlaziPriprema", cnn)
                                 {

@@ -53,9 +53,9 @@ namespace LoyaltyCard.Ulazi
             {
                 // Opening a TCP connection first makes an unreachable host fail here, before any
                 // SQL work, and the failure lands in the catch as an alert.
-                var client = new TcpClient(ParametriTMP.IpAdresa, Convert.ToInt32(ParametriTMP.Port));               
+                using var client = new TcpClient(ParametriTMP.IpAdresa, Convert.ToInt32(ParametriTMP.Port));               
                 unesenartikal = txtean.Text;
-                var cn = Konekcije.getSqlServer_Konektor();
+                using var cn = Konekcije.getSqlServer_Konektor();
                 cn.Open();
                 DataTable dt = new DataTable();
                 SqlCommand cmd = new SqlCommand("sp_GetArtikalAtributi", cn);
@@ -73,7 +73,7 @@ namespace LoyaltyCard.Ulazi
                         txtean.Text = Convert.ToString(row["idartikal"]);
                         txtnazivartikla.Text = Convert.ToString(row["NazivArtikla"]);
                         txtjmj.Text = Convert.ToString(row["JedinicaMjereId"]);
-                        var cn_2 = Konekcije.getSqlServer_Konektor();
+                        using var cn_2 = Konekcije.getSqlServer_Konektor();
                         cn_2.Open();
                         DataTable dt_2 = new DataTable();
                         SqlCommand cmd_2 = new SqlCommand("sp_AND_Get_ArtikalNarudzba", cn_2);
@@ -123,8 +123,8 @@ namespace LoyaltyCard.Ulazi
         {
             try
             {
-                var client = new TcpClient(ParametriTMP.IpAdresa, Convert.ToInt32(ParametriTMP.Port));
-                SqlConnection con = Konekcije.getSqlServer_Konektor();
+                using var client = new TcpClient(ParametriTMP.IpAdresa, Convert.ToInt32(ParametriTMP.Port));
+                using SqlConnection con = Konekcije.getSqlServer_Konektor();
                 con.Open();
                 DataTable dt = new DataTable();
                 SqlCommand cmd = new SqlCommand("sp_GetPostojiSSCC", con);

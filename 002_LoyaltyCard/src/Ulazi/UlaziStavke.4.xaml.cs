@@ -18,14 +18,13 @@ namespace LoyaltyCard.Ulazi
             {
                 if (await DisplayAlert("Pitanje !", "Želite li pauzirati dokument ?", "Da", "Ne"))
                 {
-                    TcpClient socketForServer;
-                    // The TCP connection is opened before the database work and only closed at the
-                    // end; if it cannot be opened, the exception skips the procedure call
+                    // The TCP connection is opened before the database work and closed when the
+                    // handler ends; if it cannot be opened, the exception skips the procedure call
                     // entirely, so it acts as a reachability check on the configured address and
                     // port.
-                    socketForServer = new TcpClient(LoyaltyCard.Klase.ParametriTMP.IpAdresa, Convert.ToInt32(LoyaltyCard.Klase.ParametriTMP.Port));
+                    using TcpClient socketForServer = new TcpClient(LoyaltyCard.Klase.ParametriTMP.IpAdresa, Convert.ToInt32(LoyaltyCard.Klase.ParametriTMP.Port));
 
-                    System.Data.SqlClient.SqlConnection sqlServerConn = LoyaltyCard.Klase.Konekcije.getSqlServer_Konektor();
+                    using System.Data.SqlClient.SqlConnection sqlServerConn = LoyaltyCard.Klase.Konekcije.getSqlServer_Konektor();
                     sqlServerConn.Open();
 
                     System.Data.SqlClient.SqlCommand podesi_pozivArtikla = new System.Data.SqlClient.SqlCommand("sp_AND_Clo_UlazZaglavlje", sqlServerConn);
@@ -83,10 +82,9 @@ namespace LoyaltyCard.Ulazi
             {
                 if (await DisplayAlert("Pitanje !", "Želite li zaključiti dokument ?", "Da", "Ne"))
                 {
-                    TcpClient socketForServer;
-                    socketForServer = new TcpClient(LoyaltyCard.Klase.ParametriTMP.IpAdresa, Convert.ToInt32(LoyaltyCard.Klase.ParametriTMP.Port));
+                    using TcpClient socketForServer = new TcpClient(LoyaltyCard.Klase.ParametriTMP.IpAdresa, Convert.ToInt32(LoyaltyCard.Klase.ParametriTMP.Port));
 
-                    System.Data.SqlClient.SqlConnection sqlServerConn = LoyaltyCard.Klase.Konekcije.getSqlServer_Konektor();
+                    using System.Data.SqlClient.SqlConnection sqlServerConn = LoyaltyCard.Klase.Konekcije.getSqlServer_Konektor();
                     sqlServerConn.Open();
 
                     System.Data.SqlClient.SqlCommand podesi_pozivArtikla = new System.Data.SqlClient.SqlCommand("sp_AND_Clo_UlazZaglavlje", sqlServerConn);
@@ -154,10 +152,9 @@ namespace LoyaltyCard.Ulazi
                         }
                         try
                         {
-                            TcpClient socketForServer;
-                            socketForServer = new TcpClient(LoyaltyCard.Klase.ParametriTMP.IpAdresa, Convert.ToInt32(LoyaltyCard.Klase.ParametriTMP.Port));
+                            using TcpClient socketForServer = new TcpClient(LoyaltyCard.Klase.ParametriTMP.IpAdresa, Convert.ToInt32(LoyaltyCard.Klase.ParametriTMP.Port));
 
-                            System.Data.SqlClient.SqlConnection sqlServerConn = LoyaltyCard.Klase.Konekcije.getSqlServer_Konektor();
+                            using System.Data.SqlClient.SqlConnection sqlServerConn = LoyaltyCard.Klase.Konekcije.getSqlServer_Konektor();
                             sqlServerConn.Open();
 
                             System.Data.SqlClient.SqlCommand SqlCommand = new System.Data.SqlClient.SqlCommand("sp_AND_Add_UlazStavka", sqlServerConn);
@@ -228,10 +225,9 @@ namespace LoyaltyCard.Ulazi
                         {
                             try
                             {
-                                TcpClient socketForServer;
-                                socketForServer = new TcpClient(LoyaltyCard.Klase.ParametriTMP.IpAdresa, Convert.ToInt32(LoyaltyCard.Klase.ParametriTMP.Port));
+                                using TcpClient socketForServer = new TcpClient(LoyaltyCard.Klase.ParametriTMP.IpAdresa, Convert.ToInt32(LoyaltyCard.Klase.ParametriTMP.Port));
 
-                                System.Data.SqlClient.SqlConnection sqlServerConn = LoyaltyCard.Klase.Konekcije.getSqlServer_Konektor();
+                                using System.Data.SqlClient.SqlConnection sqlServerConn = LoyaltyCard.Klase.Konekcije.getSqlServer_Konektor();
                                 sqlServerConn.Open();
 
                                 System.Data.SqlClient.SqlCommand SqlCommand = new System.Data.SqlClient.SqlCommand("sp_AND_Add_UlazStavka", sqlServerConn);

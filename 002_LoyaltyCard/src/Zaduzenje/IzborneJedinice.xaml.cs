@@ -80,8 +80,7 @@ namespace LoyaltyCard.Zaduzenje
         private async void btnprihvati_Clicked(object sender, System.EventArgs e)
         {
 
-            // Confirming only works after an item has been selected at least once. The code from
-            // that selection is kept even if the list is filtered later.
+            // Confirming only works while an item is selected.
             if (selektovan)
             {
                 // The page that opens next reads the chosen code from this shared field.
@@ -109,8 +108,13 @@ namespace LoyaltyCard.Zaduzenje
         {
             try
             {
-                // When the filter replaces ItemsSource the selection can become empty, so index 0
-                // throws and the alert shows. The previous code and flag stay set in that case.
+                // When the filter replaces ItemsSource the selection can become empty; then no
+                // unit stays picked.
+                if (e.CurrentSelection.Count == 0)
+                {
+                    selektovan = false;
+                    return;
+                }
                 var odabran = e.CurrentSelection[0] as IzborneJediniceModel;
                 kod = odabran.KodIj;
                 selektovan = true;

@@ -18,7 +18,7 @@ namespace LoyaltyCard.Zaduzenje
         {
             try
             {
-                SqlConnection cn = Konekcije.getSqlServer_Konektor();
+                using SqlConnection cn = Konekcije.getSqlServer_Konektor();
                 // The connector may return an already open connection; opening only when closed
                 // avoids an exception from a second Open.
                 if (cn.State == ConnectionState.Closed)
@@ -44,11 +44,11 @@ namespace LoyaltyCard.Zaduzenje
                 }
                 return izbJedinice;
             }
-            catch (Exception e)
+            catch (Exception)
             {
-                // Any exception, including a failed open or a missing column, is reported only as
-                // a null result, so callers must check for null as well as for an empty list.
-                return null;
+                // Any exception, including a failed open or a missing column, goes on to the
+                // caller, which shows it.
+                throw;
             }
         }
 
@@ -56,7 +56,7 @@ namespace LoyaltyCard.Zaduzenje
         {
             try
             {
-                SqlConnection cn = Konekcije.getSqlServer_Konektor();
+                using SqlConnection cn = Konekcije.getSqlServer_Konektor();
                 if (cn.State == ConnectionState.Closed)
                     cn.Open();
 

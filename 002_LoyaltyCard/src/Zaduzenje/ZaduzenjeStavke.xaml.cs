@@ -86,8 +86,8 @@ namespace LoyaltyCard.Zaduzenje
                 // The TCP connect to IpAdresa:Port runs before the SQL connection. If the host
                 // can't be reached, the constructor throws and the catch shows the exception, so
                 // the procedure is never called.
-                TcpClient tcpclient = new TcpClient(ParametriTMP.IpAdresa, Convert.ToInt32(ParametriTMP.Port));
-                SqlConnection conn = Klase.Konekcije.getSqlServer_Konektor();
+                using TcpClient tcpclient = new TcpClient(ParametriTMP.IpAdresa, Convert.ToInt32(ParametriTMP.Port));
+                using SqlConnection conn = Klase.Konekcije.getSqlServer_Konektor();
                 conn.Open();
                 SqlCommand command = new SqlCommand("sp_AND_DelSTavkeZaduzenje", conn);
                 command.CommandType = CommandType.StoredProcedure;
@@ -136,8 +136,8 @@ namespace LoyaltyCard.Zaduzenje
         {
             try
             {
-                TcpClient tcpclient = new TcpClient(ParametriTMP.IpAdresa, Convert.ToInt32(ParametriTMP.Port));
-                SqlConnection conn = Klase.Konekcije.getSqlServer_Konektor();
+                using TcpClient tcpclient = new TcpClient(ParametriTMP.IpAdresa, Convert.ToInt32(ParametriTMP.Port));
+                using SqlConnection conn = Klase.Konekcije.getSqlServer_Konektor();
                 conn.Open();
 
                 DataTable tabela = new DataTable();
@@ -154,14 +154,12 @@ namespace LoyaltyCard.Zaduzenje
                     foreach (DataRow red in tabela.Rows)
                     {
                         txtnazivart.Text = Convert.ToString(red["Nazivartikla"]);
-                        var kol = Convert.ToString(red["Kolicina"]);
-                        var kolr = Convert.ToString(red["KolicinaR"]);
+                        var kol = Convert.ToDecimal(red["Kolicina"]);
+                        var kolr = Convert.ToDecimal(red["KolicinaR"]);
 
-                        // The SN can be added only when Kolicina is exactly "1.000" and KolicinaR
-                        // is exactly "0.000". These are string comparisons, so they depend on the
-                        // values converting with three decimals and a dot; "1" or "1,000" would
-                        // fall into the "already scanned" branch.
-                        if (kol == "1.000" && kolr == "0.000")
+                        // The SN can be added only when Kolicina is 1 and KolicinaR is 0, compared
+                        // as numbers, whatever their scale or the device's decimal separator.
+                        if (kol == 1 && kolr == 0)
                         {
                             txtsn.Focus();
                             // Focus stays on the valid SN with its text selected, so a rescan
@@ -231,8 +229,8 @@ namespace LoyaltyCard.Zaduzenje
                     {
                         try
                         {
-                            TcpClient tcpclient = new TcpClient(ParametriTMP.IpAdresa, Convert.ToInt32(ParametriTMP.Port));
-                            SqlConnection conn = Klase.Konekcije.getSqlServer_Konektor();
+                            using TcpClient tcpclient = new TcpClient(ParametriTMP.IpAdresa, Convert.ToInt32(ParametriTMP.Port));
+                            using SqlConnection conn = Klase.Konekcije.getSqlServer_Konektor();
                             conn.Open();
                             // The unit number, user and SN are sent. Whether the SN is valid is
                             // decided again by the procedure, independent of the earlier lookup.
@@ -313,8 +311,8 @@ namespace LoyaltyCard.Zaduzenje
                 {
                     try
                     {
-                        TcpClient tcpclient = new TcpClient(ParametriTMP.IpAdresa, Convert.ToInt32(ParametriTMP.Port));
-                        SqlConnection conn = Klase.Konekcije.getSqlServer_Konektor();
+                        using TcpClient tcpclient = new TcpClient(ParametriTMP.IpAdresa, Convert.ToInt32(ParametriTMP.Port));
+                        using SqlConnection conn = Klase.Konekcije.getSqlServer_Konektor();
                         conn.Open();
                         SqlCommand command = new SqlCommand("sp_AND_CloStavkeZaduzenja", conn);
                         command.CommandType = CommandType.StoredProcedure;
