@@ -53,7 +53,8 @@ namespace LoyaltyCard.Tests
             Assert.Contains("entry txtlokacijaid = \"11\"", ekran);
             Assert.Contains("ALERT Upozorenje....: SSCC se ne slažu.", telefon.Izvrsi("type txtsscc 00387000000000000028"));
             Assert.Contains("ALERT Upozorenje....: Artikli se ne slažu.", telefon.Izvrsi("answer Ok", "type txtsscc 00387000000000000011", "type txtsifra 1002"));
-            ekran = telefon.Izvrsi("answer Ok", "type txtsifra 3870000010012", "type txtkolicina 10");
+            Assert.Contains("ALERT Greška!: System.FormatException", telefon.Izvrsi("answer Ok", "type txtsifra 3870000010012", "type txtkolicina x"));
+            ekran = telefon.Izvrsi("answer Ok", "type txtkolicina 10");
             Assert.Contains("== RBR: 2", ekran);
             Assert.Contains("ALERT Pitanje?: Želite li preskočiti stavku sa rednim brojem: 2 ?", telefon.Izvrsi("tap Napomena"));
             ekran = telefon.Izvrsi("answer Da", "type txtlokacija 13", "type txtsscc 00387000000000000042", "type txtsifra 1004", "type txtkolicina 15");
@@ -91,7 +92,9 @@ namespace LoyaltyCard.Tests
         public void TheDocumentIsClosedOnAnExitLocation()
         {
             var telefon = NaIzlazu("izlaz4@example.com", "IZ-T4", ("1002", 24, "K", 24, "00387000000000090004"), ("1005", 5, "O", 0, null));
-            var ekran = telefon.Izvrsi("tap Prihvati");
+            var ekran = telefon.Izvrsi("tap Broj paketa", "answer 3", "tap Broj paketa", "answer Cancel", "tap Broj paketa");
+            Assert.Contains("PROMPT Unesite Broj paketa: Broj paketa za dokument: (3)", ekran);
+            ekran = telefon.Izvrsi("answer Cancel", "tap Prihvati");
             Assert.Contains("ALERT Pitanje?: Imate neobrađenih i/ili otkazanih stavki.", ekran);
             ekran = telefon.Izvrsi("answer Da", "tap Prihvati", "answer Da");
             Assert.Contains("ALERT Greška!: Niste unijeli izlaznu lokaciju.", ekran);
@@ -111,8 +114,9 @@ namespace LoyaltyCard.Tests
             ekran = telefon.Izvrsi("pick aa 0", "tap Stavke");
             Assert.Contains("KAFA ZLATNA 500 G", ekran);
             Assert.Contains("DETERDŽENT BIJELO 3 KG", ekran);
+            Assert.Contains("ALERT Greška: Morate označiti red.", telefon.Izvrsi("back", "type SSCC 00387000000000099999", "tap Stavke"));
 
-            ekran = telefon.Izvrsi("back", "back", "tap Konsolidacija", "type txtssccsa 00387000000000090005", "type txtssccna 00387000000000090006", "tap Prihvati", "answer Da");
+            ekran = telefon.Izvrsi("answer OK", "back", "tap Konsolidacija", "type txtssccsa 00387000000000090005", "type txtssccna 00387000000000090006", "tap Prihvati", "answer Da");
             Assert.Contains("ALERT Info...: Paleta 00387000000000090005 je prebačena na paletu 00387000000000090006.", ekran);
             Assert.Contains("IZ-T5", telefon.Izvrsi("answer Ok", "tap KONTROLA NALOGA", "type SSCC 00387000000000090006"));
         }
@@ -120,9 +124,11 @@ namespace LoyaltyCard.Tests
         [Fact]
         public void ScannerPageLooksUpTheScannedArticle()
         {
-            var ekran = Telefoni.Skladistar().Izvrsi("tap SKENER", "tap Skeniraj me", "scan scv 3870000010043");
+            var telefon = Telefoni.Skladistar();
+            var ekran = telefon.Izvrsi("tap SKENER", "tap Skeniraj me", "scan scv 3870000010043");
             Assert.Contains("label txtnazivartikla: ŠEĆER 1 KG", ekran);
             Assert.Contains("label txtean: 1004", ekran);
+            Assert.False(((ZXing.Net.Mobile.Forms.ZXingScannerView)telefon.Stranica.FindByName("scv")).IsScanning);
         }
 
         [Fact]
@@ -136,7 +142,11 @@ namespace LoyaltyCard.Tests
             Assert.Contains("== Unos", ekran);
             Assert.Contains("ALERT Greška!: SN ne postoji u bazi.", telefon.Izvrsi("type txtsn SN99999"));
             Assert.Contains("ALERT Greška!: SN je već skeniran.", telefon.Izvrsi("answer Ok", "type txtsn SN10009"));
-            ekran = telefon.Izvrsi("answer Ok", "type txtsn SN20001");
+            // A device whose decimal separator is a comma takes a serial number on stock as well.
+            var kultura = System.Globalization.CultureInfo.CurrentCulture;
+            System.Globalization.CultureInfo.CurrentCulture = new System.Globalization.CultureInfo("bs-Latn-BA");
+            try { ekran = telefon.Izvrsi("answer Ok", "type txtsn SN20001"); }
+            finally { System.Globalization.CultureInfo.CurrentCulture = kultura; }
             Assert.Contains("label txtnazivart: SKENER LISTIĆA", ekran);
             telefon.Izvrsi("tap btnprihvati", "answer Da", "type txtsn SN10003", "tap btnprihvati", "answer Da");
             ekran = telefon.Izvrsi("tab Stavke");

@@ -12,7 +12,9 @@ namespace LoyaltyCard.Tests
         public void SerialNumbersAreTransferredFromAPollingStationAndDeleted()
         {
             var telefon = Telefoni.Skladistar();
-            var ekran = telefon.Izvrsi("tap PRENOSI", "tap NA SKLADIŠTE", "type txtpretraga 001a");
+            Assert.Contains("ALERT Greška!: Morate označiti red.", telefon.Izvrsi("tap PRENOSI", "tap NA GCB", "tap Prihvati"));
+            Assert.Contains("ALERT Greška!: Morate označiti red.", telefon.Izvrsi("answer Ok", "back", "tap NA SKLADIŠTE", "tap Prihvati"));
+            var ekran = telefon.Izvrsi("answer Ok", "type txtpretraga 001a");
             Assert.Contains("OŠ MEŠA SELIMOVIĆ", ekran);
             Assert.DoesNotContain("GIMNAZIJA", ekran);
             ekran = telefon.Izvrsi("pick aa 0", "tap Prihvati");
@@ -21,6 +23,8 @@ namespace LoyaltyCard.Tests
             Assert.Contains("ALERT Greška!: SN ne postoji.", telefon.Izvrsi("answer Ok", "type txtsn SN99999"));
             ekran = telefon.Izvrsi("answer Ok", "type txtsn SN30001");
             Assert.Contains("label lblnaziv: SKENER LISTIĆA", ekran);
+            Assert.Contains("ALERT Greška!: Stavka nepoznata.", telefon.Izvrsi("type txtsn SN99999", "answer Ok", "tap btnDodaj"));
+            telefon.Izvrsi("answer Ok", "type txtsn SN30001");
             ekran = telefon.Izvrsi("tap btnDodaj", "type txtsn SN30003", "tap btnDodaj");
             Assert.Contains("ALERT Greška!: SN SN30003 nije zadužen na opštini biračkog mjesta.", ekran);
             ekran = telefon.Izvrsi("answer Ok", "tab Stavke");
