@@ -25,11 +25,8 @@ namespace LoyaltyCard
                 // because napunistanje writes the two balance labels itself. Each call shows and
                 // hides its own loading dialog, one after the other.
                 await napunistanje(ParametriTMP.BrojKartice);
-                CollectionView lista = PrometCollectionView;
                 // If loading fails this is null, and assigning it clears the history list.
-                List<StanjeAnalitikaModel> stmodell = await napunistanjeanalitika(ParametriTMP.BrojKartice);
-                lista.ItemsSource = stmodell;
-                lista = null;
+                PrometCollectionView.ItemsSource = await napunistanjeanalitika(ParametriTMP.BrojKartice);
 
             }
             else if (CurrentPage == Children[3])
@@ -88,8 +85,6 @@ namespace LoyaltyCard
 
                 UserDialogs.Instance.HideLoading();
 
-                var bbbb = dt.Rows.Count;
-
 
 
 
@@ -146,8 +141,6 @@ namespace LoyaltyCard
 
 
                 UserDialogs.Instance.HideLoading();
-
-                var bbbb = dt.Rows.Count;
 
 
 

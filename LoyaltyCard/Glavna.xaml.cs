@@ -34,7 +34,7 @@ namespace LoyaltyCard
 
                 string brkart = ParametriTMP.BrojKartice;
 
-                var metoda = await napunistanje(brkart);
+                await napunistanje(brkart);
 
                 Acr.UserDialogs.UserDialogs.Instance.HideLoading();
 

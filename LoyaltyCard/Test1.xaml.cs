@@ -51,13 +51,6 @@ namespace LoyaltyCard
                     Id = 6
                 },
             };
-            // Dividing pixels by density gives size in device-independent units; a 1080-pixel
-            // width at density 3 gives 360.
-            DisplayInfo DeviceScreen = DeviceDisplay.MainDisplayInfo;
-            var ppcd = DeviceScreen.Width / DeviceScreen.Density; // get width on 160 base
-            var ppch = DeviceScreen.Height / DeviceScreen.Density; // get height on 160 base
-            var rattio = DeviceScreen.Density;
-
 		}
 	}
 }

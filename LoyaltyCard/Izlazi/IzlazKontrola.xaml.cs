@@ -34,10 +34,9 @@ namespace LoyaltyCard.Izlazi
         /// </summary>
         private async void txtpodatak_Completed(object sender, EventArgs e)
         {
-            var izvids = aa;
             var p = await IzlaziHelper.GetKontrolaZaglavlje(txtpodatak.Text);
 
-            izvids.ItemsSource = p;
+            aa.ItemsSource = p;
             // A new search shows other documents, so a row must be picked again.
             selektovan = false;
             

@@ -71,7 +71,7 @@ namespace LoyaltyCard.Izlazi
                     // The TcpClient constructor connects to IpAdresa:Port and throws if the host
                     // cannot be reached, so a failed connection skips the query and goes to the
                     // alert. The socket and the connection close when the method ends.
-                    using TcpClient competitionClient = new TcpClient(ParametriTMP.IpAdresa, Convert.ToInt32(ParametriTMP.Port));
+                    using TcpClient client = new TcpClient(ParametriTMP.IpAdresa, Convert.ToInt32(ParametriTMP.Port));
                     using SqlConnection sqlConn = Konekcije.getSqlServer_Konektor();
                     sqlConn.Open();
                     DataTable tablica = new DataTable();
@@ -96,7 +96,7 @@ namespace LoyaltyCard.Izlazi
                         }
 
                     }
-                    competitionClient.Close();
+                    client.Close();
 
                 
             }

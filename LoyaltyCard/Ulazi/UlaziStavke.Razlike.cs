@@ -68,12 +68,12 @@ namespace LoyaltyCard.Ulazi
             nazivValue.SetBinding(Label.TextProperty, "NazivArtikla");
             grid.Children.Add(nazivValue, 1, 1);
 
-            var naruecnoLabel = new Label
+            var narucenoLabel = new Label
             {
                 Text = "Količina naručeno:",
                 HorizontalOptions = LayoutOptions.EndAndExpand
             };
-            grid.Children.Add(naruecnoLabel, 0, 2);
+            grid.Children.Add(narucenoLabel, 0, 2);
 
             var narucenoValue = new Label
             {

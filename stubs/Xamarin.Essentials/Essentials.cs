@@ -28,25 +28,6 @@ namespace Xamarin.Essentials
         public static string CurrentVersion => AppInfo.VersionString;
     }
 
-    public struct DisplayInfo
-    {
-        public DisplayInfo(double width, double height, double density)
-        {
-            Width = width;
-            Height = height;
-            Density = density;
-        }
-
-        public double Width { get; }
-        public double Height { get; }
-        public double Density { get; }
-    }
-
-    public static class DeviceDisplay
-    {
-        public static DisplayInfo MainDisplayInfo => new DisplayInfo(1080, 1920, 3);
-    }
-
     public static class Launcher
     {
         // The phone has no browser: it says what it would open.
