@@ -43,7 +43,7 @@ namespace LoyaltyCard.Droid.Services
                 putanja = _path;
                 client.DownloadFileAsync(new System.Uri(url), _path);
             }
-            catch (System.Exception dad)
+            catch (System.Exception)
             {
                 if (OnFileDownloaded != null)
                 {
@@ -62,7 +62,6 @@ namespace LoyaltyCard.Droid.Services
 
                 string extension = Android.Webkit.MimeTypeMap.GetFileExtensionFromUrl(Uri.FromFile(new File(path)).ToString());
                 string mimeType = Android.Webkit.MimeTypeMap.Singleton.GetMimeTypeFromExtension(extension);
-                bool b = System.IO.File.Exists(filepath);
 
                 Context context = Application.Context;
                 var fileUri = FileProvider.GetUriForFile(context, context.PackageName + ".provider", new File(filepath));
